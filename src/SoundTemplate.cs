@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Text;
+using System;
+
+/// <summary>
+/// Static sound table keyed by "Category:name" strings; every lookup calls Dic() first, so the
+/// table is filled on first use and shared by all callers.
+/// </summary>
+public class SoundTemplate
+{
+	public string key;
+	public string MutexSoundID;
+	public string MutexAndStopSoundID;
+	public float MutexGapTime;
+	public string Name;
+	public float Delay;
+	public bool IsLoop;
+	public float Volume;
+
+	/// <summary>
+	/// Prefix lookup: Lis("SFX") returns every entry whose key starts with "SFX:". Each part is
+	/// joined with ':' and a trailing ':' is added to both sides, so "SFX:write" matches
+	/// "SFX:write" but not "SFX:write_noink". With no keys the prefix is empty and every entry is
+	/// returned. Order follows dictionary enumeration, and a null element throws on ToString().
+	/// </summary>
+	static public List<SoundTemplate> Lis(params object[] keys)
+	{
+		Dic();
+		string kk = string.Empty;
+		for (int i = 0; i < keys.Length;i++)
+		{
+			object key = keys[i];
+			kk = kk + key.ToString() + ":";
+		}
+		List<SoundTemplate> _template = new List<SoundTemplate>();
+		foreach (var item in msData)
+		{
+			// Appending ':' to the stored key lets a full key match itself while still requiring a
+			// whole-segment boundary.
+			if ((item.Key.ToString() + ":").StartsWith(kk))
+			{
+				_template.Add(item.Value);
+			}
+		}
+		return _template;
+	}
+	static protected Dictionary<string, SoundTemplate> msData = new Dictionary<string, SoundTemplate>();
+	static protected bool msIsInit = false;
+	/// <summary>
+	/// Fills the table once and returns the live dictionary, so changes made by callers are seen by
+	/// every later lookup. Init is not guarded against concurrent first calls.
+	/// </summary>
+	static public Dictionary<string, SoundTemplate> Dic()
+	{
+		if(!msIsInit)
+		{
+			// The flag is set before any Add, so if an Add throws on a duplicate key, later calls
+			// return a partly filled table instead of retrying.
+			msIsInit = true;
+			#region
+			SoundTemplate item = new SoundTemplate();
+			item.key = "Common:button";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"button";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			// The key must be unique; Dictionary.Add throws ArgumentException on a duplicate.
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "BGM:bg";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"bg";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)true;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:write";
+			// This entry names its own key as MutexSoundID, so it refers to itself; the
+			// write_noink entry does the same.
+			item.MutexSoundID = (string)"SFX:write";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"write";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:write_noink";
+			item.MutexSoundID = (string)"SFX:write_noink";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"write_noink";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:star";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"star";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:slide";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"slide";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:complete";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"complete";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:coinin";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			// The only sound here with a nonzero MutexGapTime (0.1 seconds); all others use 0.
+			item.MutexGapTime = (float)0.1f;
+			item.Name = (string)"coinin";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:rocker";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"rocker";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:fullcoin";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"fullcoin";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+		}
+		return msData;
+	}
+	/// <summary>
+	/// Exact lookup: Tem("SFX", "write") builds "SFX:write". Returns null when the key is absent.
+	/// Throws IndexOutOfRangeException when no keys are given, because keys[0] is read before the
+	/// length check.
+	/// </summary>
+	static public SoundTemplate Tem(params object[] keys)
+	{
+		Dic();
+		StringBuilder keySB = new StringBuilder(keys[0].ToString());
+		if (keys.Length>1)
+		{
+			for (int i = 1; i < keys.Length; i++)
+			{
+				keySB.Append(":").Append(keys[i].ToString());
+			}
+		}
+		SoundTemplate template;
+		if (msData.TryGetValue(keySB.ToString(),out template))
+		{
+			return template;
+		}
+		return null;
+	}
+}
