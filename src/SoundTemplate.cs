@@ -182,6 +182,30 @@ public class SoundTemplate
 			item.Volume = (float)1f;
 			msData.Add(item.key, item);
 			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:crash";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"crash";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
+			#region
+			item = new SoundTemplate();
+			item.key = "SFX:hit";
+			item.MutexSoundID = (string)"";
+			item.MutexAndStopSoundID = (string)"";
+			item.MutexGapTime = (float)0f;
+			item.Name = (string)"hit";
+			item.Delay = (float)0;
+			item.IsLoop = (bool)false;
+			item.Volume = (float)1f;
+			msData.Add(item.key, item);
+			#endregion
 		}
 		return msData;
 	}

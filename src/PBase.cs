@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the scene scripts.
+/// </summary>
+public class PBase : MonoBehaviour
+{
+}
