@@ -48,16 +48,25 @@ public static class Scene
         return go;
     }
 
-    /// <summary>A path with '/' is exact from a root; a bare name is the first object of that name, active ones first.</summary>
+    /// <summary>A path with '/' is exact from a root; a bare name is the first object of that name, active ones first.
+    /// A name in a path may end in [n] for the n-th (from 0) of the objects of that name there.</summary>
     public static GameObject Find(string path)
     {
         if (path.Contains("/"))
         {
-            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
-            GameObject root = Engine.Roots().FirstOrDefault(r => r.name == parts[0]);
-            if (root == null || parts.Length == 1) return root;
-            Transform t = root.transform.Find(parts[1]);
-            return t == null ? null : t.gameObject;
+            IEnumerable<Transform> level = Engine.Roots().Select(r => r.transform);
+            Transform found = null;
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                string name = part;
+                int n = 0;
+                int open = part.LastIndexOf('[');
+                if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n)) name = part.Substring(0, open);
+                found = level.Where(t => t.name == name).Skip(n).FirstOrDefault();
+                if (found == null) return null;
+                level = Enumerable.Range(0, found.childCount).Select(found.GetChild);
+            }
+            return found.gameObject;
         }
         List<GameObject> all = Engine.AllObjects().Where(g => g.name == path).ToList();
         return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();

@@ -319,6 +319,26 @@ public class EditMapEditor : EffectWidget
         WJUtils.FindComponent<Button>(gameObject, "other_05").onClick.AddListener(() => { OnClickAddObj(AddBtnType.other_05); });
         WJUtils.FindComponent<Button>(gameObject, "other_06").onClick.AddListener(() => { OnClickAddObj(AddBtnType.other_06); });
         WJUtils.FindComponent<Button>(gameObject, "other_10").onClick.AddListener(() => { OnClickAddObj(AddBtnType.other_10); });
+        WJUtils.FindComponent<Button>(gameObject, "add_01").onClick.AddListener(OnClick01);
+        WJUtils.FindComponent<Button>(gameObject, "add_02").onClick.AddListener(OnClick02);
+        WJUtils.FindComponent<Button>(gameObject, "add_03").onClick.AddListener(OnClick03);
+        WJUtils.FindComponent<Button>(gameObject, "add_04").onClick.AddListener(OnClick04);
+        WJUtils.FindComponent<Button>(gameObject, "add_05").onClick.AddListener(OnClick05);
+        WJUtils.FindComponent<Button>(gameObject, "add_06").onClick.AddListener(OnClick06);
+        WJUtils.FindComponent<Button>(gameObject, "add_07").onClick.AddListener(OnClick07);
+        WJUtils.FindComponent<Button>(gameObject, "add_08").onClick.AddListener(OnClick08);
+        WJUtils.FindComponent<Button>(gameObject, "add_09").onClick.AddListener(OnClick09);
+        WJUtils.FindComponent<Button>(gameObject, "add_10").onClick.AddListener(OnClick10);
+        WJUtils.FindComponent<Button>(gameObject, "add_11").onClick.AddListener(OnClick11);
+        WJUtils.FindComponent<Button>(gameObject, "add_12").onClick.AddListener(OnClick12);
+        WJUtils.FindComponent<Button>(gameObject, "add_13").onClick.AddListener(OnClick13);
+        WJUtils.FindComponent<Button>(gameObject, "add_14").onClick.AddListener(OnClick14);
+        WJUtils.FindComponent<Button>(gameObject, "add_15").onClick.AddListener(OnClick15);
+        WJUtils.FindComponent<Button>(gameObject, "add_16").onClick.AddListener(OnClick16);
+        WJUtils.FindComponent<Button>(gameObject, "add_17").onClick.AddListener(OnClick17);
+        WJUtils.FindComponent<Button>(gameObject, "add_18").onClick.AddListener(OnClick18);
+        WJUtils.FindComponent<Button>(gameObject, "add_19").onClick.AddListener(OnClick19);
+        WJUtils.FindComponent<Button>(gameObject, "add_spine").onClick.AddListener(OnClickSpine);
 
 
         WJUtils.FindComponent<Button>(gameObject, "Btn_Preview").onClick.AddListener(CopyThis);

@@ -152,6 +152,12 @@ public class EditSolidObj : MonoBehaviour
 
     void Start()
     {
+        // A piece added from the palette has only its type set; a loaded one has its draw
+        // component already.
+        if (sImageDrawBase == null)
+        {
+            SetTypeAndAttribute(eObjType, eAttributeType);
+        }
     }
     /// <summary>
     /// Type must be applied first because ClickNewTexture calls UpdateTexture on the draw component

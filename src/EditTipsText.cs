@@ -206,7 +206,7 @@ public class EditTipsText : MonoBehaviour
     public void LoadJson(JsonData Json_LineData)
     {
         string prefab_name = Json_LineData["prefab_name"].ToString();
-        if (Json_LineData.Contains("pos"))
+        if (Json_LineData.ContainsKey("pos"))
         {
             // Position is stored as "x|y", e.g. "120|-35.5". With fewer than two parts, dragmask
             // keeps its current position.

@@ -190,12 +190,29 @@ namespace UnityEngine.UI
         internal override string Describe() { return "InputField \"" + m_Text + "\""; }
     }
 
-    public class ScrollRect : UIBehaviour
+    /// <summary>Dragging moves the content with the pointer, kept within the view (no elastic ends, no inertia).</summary>
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
+        public void OnBeginDrag(PointerEventData e) { }
+        public void OnEndDrag(PointerEventData e) { }
+        public void OnDrag(PointerEventData e)
+        {
+            Camera cam = Camera.main;
+            if (content == null || cam == null || !Usable()) return;
+            Transform space = content.parent;
+            Vector2 d = space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position)) - space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position - e.delta));
+            Rect view = (viewport != null ? viewport : (RectTransform)transform).rect;
+            Rect all = content.rect;
+            Vector2 p = content.anchoredPosition;
+            if (horizontal) p.x = Mathf.Clamp(p.x + d.x, Mathf.Min(0, view.width - all.width), 0);
+            if (vertical) p.y = Mathf.Clamp(p.y + d.y, 0, Mathf.Max(0, all.height - view.height));
+            content.anchoredPosition = p;
+        }
+        private bool Usable() { return isActiveAndEnabled; }
     }
 
     public class GraphicRaycaster : UIBehaviour { }
