@@ -23,7 +23,7 @@ public abstract class EditorTest : SceneTest
         {
             File.WriteAllText(LevelFile((1001 + index).ToString()), json);
         }
-        Do("click Canvas/Edit_MapLis/Scroll View/Content/" + index + "/btn_select");
+        Do("click \"Canvas/Edit_MapLis/Scroll View/Content/" + index + "/btn_select\"");
         return Obj(Editor).GetComponent<EditMapEditor>();
     }
 

@@ -18,6 +18,8 @@ public abstract class SceneTest : IDisposable
         Directory.CreateDirectory(Dir);
         PlayerPrefs.FilePath = Path.Combine(Dir, "prefs.json");
         Resources.RootPath = null;
+        // As in a new run of the program.
+        EditMapLis.MapConfig = EditMapLis.MapBrief = string.Empty;
         Debug.Logged += OnLog;
     }
     private void OnLog(LogType type, string text) { Logs.Add(type + ": " + text); }

@@ -190,8 +190,9 @@ namespace UnityEngine.UI
         internal override string Describe() { return "InputField \"" + m_Text + "\""; }
     }
 
-    /// <summary>Dragging moves the content with the pointer, kept within the view (no elastic ends, no inertia).</summary>
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    /// <summary>Dragging moves the content with the pointer; each frame the content is kept within the view
+    /// (clamped: no elastic ends, no inertia).</summary>
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, ITick
     {
         public RectTransform content;
         public RectTransform viewport;
@@ -205,12 +206,18 @@ namespace UnityEngine.UI
             if (content == null || cam == null || !Usable()) return;
             Transform space = content.parent;
             Vector2 d = space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position)) - space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position - e.delta));
+            content.anchoredPosition += new Vector2(horizontal ? d.x : 0, vertical ? d.y : 0);
+            Clamp();
+        }
+        void ITick.Tick(float dt) { if (content != null) Clamp(); }
+        private void Clamp()
+        {
             Rect view = (viewport != null ? viewport : (RectTransform)transform).rect;
             Rect all = content.rect;
             Vector2 p = content.anchoredPosition;
-            if (horizontal) p.x = Mathf.Clamp(p.x + d.x, Mathf.Min(0, view.width - all.width), 0);
-            if (vertical) p.y = Mathf.Clamp(p.y + d.y, 0, Mathf.Max(0, all.height - view.height));
-            content.anchoredPosition = p;
+            p.x = Mathf.Clamp(p.x, Mathf.Min(0, view.width - all.width), 0);
+            p.y = Mathf.Clamp(p.y, 0, Mathf.Max(0, all.height - view.height));
+            if (p != content.anchoredPosition) content.anchoredPosition = p;
         }
         private bool Usable() { return isActiveAndEnabled; }
     }
