@@ -1,59 +1,26 @@
-using DG.Tweening;
 using LitJson;
-using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Editable coin pile: an icon with a drag frame and an options panel whose first field sets the
-/// angle and whose second field sets the number of coins.
+/// Editable coin pile: built like the pig, with the options panel's second field setting the
+/// number of coins, which it saves as "CoinCount".
 /// </summary>
-class EditFallCoin : MonoBehaviour
+class EditFallCoin : EditPig
 {
-    public ED_Void EveneBtnSelect;
     /// <summary>
     /// How many coins the pile drops in the preview.
     /// </summary>
     private int CoinCount = 30;
-    private EditFixation Editor_Fixation;
-    private RectTransform ObjIcon;
-    private EditorLis sEditorLis;
 
-    private bool isSelect = true;
-    /// <summary>
-    /// Setting this shows or hides both the drag frame and the options panel; it needs InitUI to
-    /// have run.
-    /// </summary>
-    public bool IsSelect
-    {
-        get { return isSelect; }
-        set
-        {
-            isSelect = value;
-            Editor_Fixation.gameObject.SetActive(isSelect);
-            sEditorLis.gameObject.SetActive(isSelect);
-        }
-    }
+    protected override EditMapEditor.TagerType Kind { get { return EditMapEditor.TagerType.FallCoin; } }
+    protected override string JsonName { get { return "Edit_FallCoin"; } }
+
     void Awake()
     {
         InitUI();
-    }
-    private void InitUI()
-    {
-        ObjIcon = WJUtils.FindComponent<RectTransform>(gameObject, "ObjIcon");
-        Editor_Fixation = WJUtils.FindComponent<EditFixation>(gameObject, "Editor_Fixation");
-        Editor_Fixation.Event_DragSize += OnChangeSize;
-        WJUtils.FindComponent<RectTransform>(gameObject, "btn_select").gameObject.AddComponent<Button>().onClick.AddListener(OnClickSelect);
-
-        sEditorLis = PanelManager.Create<EditorLis>("UI/Prefab/Edit/EditorLis", gameObject, (panel) =>
-        {
-            panel.EditorTypr = EditMapEditor.TagerType.FallCoin;
-            panel.ED_Centered += OnClickCentered;
-            panel.ED_Mirroring += OnClickMirroring;
-            panel.ED_ChangeRectObj_01 += OnChangeAngles01;//角度
-            panel.ED_ChangeRectObj_02 += OnChangeCoinCount;//金币数量
-        }, PanelManager.CloseType.None, 0.3f);
+        sEditorLis.ED_ChangeRectObj_02 += OnChangeCoinCount;//金币数量
         sEditorLis.ChangeInput02(CoinCount);
     }
+
     /// <summary>
     /// The count is whole, so 12.7 gives 12.
     /// </summary>
@@ -61,75 +28,19 @@ class EditFallCoin : MonoBehaviour
     {
         CoinCount = (int)count;
     }
-    /// <summary>
-    /// Centers horizontally only and keeps Y, then resyncs the drag frame so it matches the icon.
-    /// </summary>
-    private void OnClickCentered()
-    {
-        ObjIcon.anchoredPosition = new Vector2(0, ObjIcon.anchoredPosition.y);
-
-        Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, ObjIcon.sizeDelta, ObjIcon.localEulerAngles.z);
-
-      
-    }
-    /// <summary>
-    /// Mirrors across the vertical centre line, for example x 120 becomes -120.
-    /// </summary>
-    private void OnClickMirroring()
-    {
-        ObjIcon.anchoredPosition = new Vector2(ObjIcon.anchoredPosition.x * -1, ObjIcon.anchoredPosition.y);
-
-        Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, ObjIcon.sizeDelta, ObjIcon.localEulerAngles.z);
-    }
-    private void OnChangeAngles01(float angles)
-    {
-        ObjIcon.localEulerAngles = new Vector3(0, 0, angles);
-        Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, ObjIcon.sizeDelta, angles);
-    }
 
     /// <summary>
-    /// The drag frame drives the icon; unlike the portal, the angle field is not updated here.
+    /// Reads what the pig reads, and "CoinCount" as a whole number; a missing key or bad text throws.
     /// </summary>
-    private void OnChangeSize(Vector2 p1, Vector2 p2, float p3)
+    public new void LoadJson(JsonData Json_LineData)
     {
-        ObjIcon.anchoredPosition = p1;
-        ObjIcon.sizeDelta = p2;
-        ObjIcon.localEulerAngles = new Vector3(0, 0, p3);
-    }
-
-    private void OnClickSelect()
-    {
-        if (EveneBtnSelect != null)
-        {
-            EveneBtnSelect();
-        }
-    }
-    /// <summary>
-    /// Expects "pos" as "x|y", "rotate" as a number string and "CoinCount" as a whole number; a
-    /// missing key or bad text throws.
-    /// </summary>
-    public void LoadJson(JsonData Json_LineData)
-    {
-        string[] pos_01 = Json_LineData["pos"].ToString().Split('|');
-        float Angles = float.Parse(Json_LineData["rotate"].ToString());
-
-        ObjIcon.anchoredPosition = new Vector2(float.Parse(pos_01[0]), float.Parse(pos_01[1]));
-        ObjIcon.localEulerAngles = new Vector3(0, 0, Angles);
-
-        Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, ObjIcon.sizeDelta, ObjIcon.localEulerAngles.z);
+        base.LoadJson(Json_LineData);
         CoinCount = int.Parse(Json_LineData["CoinCount"].ToString());
         sEditorLis.ChangeInput02(CoinCount);
     }
-    /// <summary>
-    /// Returns only the key-value body without surrounding braces, so the caller must wrap it.
-    /// Numbers use the current culture's float formatting.
-    /// </summary>
-    public string ToJson()
+
+    public new string ToJson()
     {
-        string str = "\"name\":\"Edit_FallCoin\",";
-        str += "\"pos\":\"" + ObjIcon.anchoredPosition.x + "|" + ObjIcon.anchoredPosition.y + "\",";
-        str += "\"rotate\":\"" + ObjIcon.localEulerAngles.z + "\",";
-        str += "\"CoinCount\":\"" + CoinCount + "\"";
-        return str;
+        return base.ToJson() + ",\"CoinCount\":\"" + CoinCount + "\"";
     }
 }

@@ -10,9 +10,9 @@ using UnityEngine.UI;
 class EditPig : MonoBehaviour
 {
     public ED_Void EveneBtnSelect;
-    private EditFixation Editor_Fixation;
-    private RectTransform ObjIcon;
-    private EditorLis sEditorLis;
+    protected EditFixation Editor_Fixation;
+    protected RectTransform ObjIcon;
+    protected EditorLis sEditorLis;
 
     private bool isSelect = true;
     /// <summary>
@@ -29,11 +29,17 @@ class EditPig : MonoBehaviour
             sEditorLis.gameObject.SetActive(isSelect);
         }
     }
+    /// <summary>
+    /// The options panel's kind and the name ToJson writes; the fixed block and the coin pile,
+    /// which are built the same way, give their own.
+    /// </summary>
+    protected virtual EditMapEditor.TagerType Kind { get { return EditMapEditor.TagerType.Pig; } }
+    protected virtual string JsonName { get { return "Edit_Pig"; } }
     void Awake()
     {
         InitUI();
     }
-    private void InitUI()
+    protected void InitUI()
     {
         ObjIcon = WJUtils.FindComponent<RectTransform>(gameObject, "ObjIcon");
         Editor_Fixation = WJUtils.FindComponent<EditFixation>(gameObject, "Editor_Fixation");
@@ -42,7 +48,7 @@ class EditPig : MonoBehaviour
 
         sEditorLis = PanelManager.Create<EditorLis>("UI/Prefab/Edit/EditorLis", gameObject, (panel) =>
         {
-            panel.EditorTypr = EditMapEditor.TagerType.Pig;
+            panel.EditorTypr = Kind;
             panel.ED_Centered += OnClickCentered;
             panel.ED_Mirroring += OnClickMirroring;
             panel.ED_ChangeRectObj_01 += OnChangeAngles01;//角度
@@ -110,7 +116,7 @@ class EditPig : MonoBehaviour
     /// </summary>
     public string ToJson()
     {
-        string str = "\"name\":\"Edit_Pig\",";
+        string str = "\"name\":\"" + JsonName + "\",";
         str += "\"pos\":\"" + ObjIcon.anchoredPosition.x + "|" + ObjIcon.anchoredPosition.y + "\",";
         str += "\"rotate\":\"" + ObjIcon.localEulerAngles.z + "\"";
         return str;
