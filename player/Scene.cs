@@ -143,7 +143,8 @@ public static class Scene
                 {
                     GameObject go = Need(w[1]);
                     Reachable(go);
-                    UnityEngine.EventSystems.Pointer.Drag(go, new Vector2(Num(w[2]), Num(w[3])), 10, Engine.Frame);
+                    Vector2 from = w.Count > 5 ? new Vector2(Num(w[4]), Num(w[5])) : Vector2.zero;
+                    UnityEngine.EventSystems.Pointer.Drag(go, new Vector2(Num(w[2]), Num(w[3])), 10, Engine.Frame, from);
                     break;
                 }
             case "choose":

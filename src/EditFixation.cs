@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The drag frame laid over an editor piece. Dragging the frame moves it, its top right handle
-/// "fix_size" resizes it with the opposite corner kept in place, and its handle "fix_rotate" turns
+/// "fix_size" resizes it about its centre, and its handle "fix_rotate" turns
 /// it about its centre; after each step Event_DragSize reports position, size and angle. The
 /// button "fix_setting" raises Event_Setting. The frame's pivot is its centre, and it must share
 /// its parent and anchors with the piece it frames.
@@ -64,22 +64,19 @@ public class EditFixation : MonoBehaviour
     }
 
     /// <summary>
-    /// The corner follows the pointer (in the frame's own, turned space) while the opposite corner
-    /// stays where it is. Sizes stay 10 or more.
+    /// The corner follows the pointer (in the frame's own, turned space) while the centre stays
+    /// where it is. Sizes stay 10 or more.
     /// </summary>
     private void OnDragSize(RectTransform handle, Vector2 pointer)
     {
         mSizeHandle.anchoredPosition = mSizeRest;
-        Rect rect = mRect.rect;
-        Vector2 newSize = new Vector2(Mathf.Max(10, pointer.x - rect.xMin), Mathf.Max(10, pointer.y - rect.yMin));
+        Vector2 half = pointer - mRect.rect.center;
+        Vector2 newSize = new Vector2(Mathf.Max(10, half.x * 2), Mathf.Max(10, half.y * 2));
         if (IsEqual)
         {
             float side = Mathf.Max(newSize.x, newSize.y);
             newSize = new Vector2(side, side);
         }
-        Vector2 shift = rect.min + newSize * 0.5f - rect.center;
-        Vector3 turned = mRect.localRotation * new Vector3(shift.x, shift.y, 0);
-        mRect.anchoredPosition += new Vector2(turned.x, turned.y);
         mRect.sizeDelta = newSize;
         Report();
     }

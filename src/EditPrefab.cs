@@ -103,18 +103,19 @@ public class EditPrefab : MonoBehaviour
 
     void ChangeTexture(string texture_name)
     {
-        // Only one scene object exists at a time, so the old one is removed before the new one
-        // loads.
-        if (ScenePrefab != null)
-        {
-            Destroy(ScenePrefab);
-        }
+        // Only one scene object exists at a time, so the old one is removed once the new one
+        // has loaded.
         try
         {
-            // The name is stored before loading, so on failure it still holds the requested name.
+            // Loaded first, so a name with no prefab leaves the current one in place.
+            GameObject loaded = Common.InstantiateDump("UI/Prefab/ScenePrefab/P_" + texture_name, gameObject);
+            if (ScenePrefab != null)
+            {
+                Destroy(ScenePrefab);
+            }
             Input_PrefabName.text = texture_name;
             ScenePrefabName = texture_name;
-            ScenePrefab = Common.InstantiateDump("UI/Prefab/ScenePrefab/P_" + texture_name, gameObject);
+            ScenePrefab = loaded;
             ScenePrefab.transform.localPosition = Icon_image.transform.localPosition;
             ScenePrefab.transform.localEulerAngles = Icon_image.transform.localEulerAngles;
             // The icon takes the prefab's size so the selection area matches the placed object.

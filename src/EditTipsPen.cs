@@ -98,19 +98,18 @@ public class EditTipsPen : MonoBehaviour
 
     private void ChangeTexture(string texture_name)
     {
-        // Only one scene prefab exists at a time; the previous one is removed before loading.
-        // Destroy takes effect at the end of the frame.
-        if (ScenePrefab != null)
-        {
-            GameObject.Destroy(ScenePrefab);
-        }
         try
         {
-            // The name is stored before loading, so ToJson saves a typed name even when no prefab
-            // with that name loads.
+            // Loaded first, so a name with no prefab leaves the current one in place. Only one
+            // scene prefab exists at a time; Destroy takes effect at the end of the frame.
+            GameObject loaded = Common.InstantiateDump("UI/Prefab/TipsPen/" + texture_name, this.gameObject);
+            if (ScenePrefab != null)
+            {
+                GameObject.Destroy(ScenePrefab);
+            }
             Input_PrefabName.text = texture_name;
             ScenePrefabName = texture_name;
-            ScenePrefab = Common.InstantiateDump("UI/Prefab/TipsPen/" + texture_name, this.gameObject);
+            ScenePrefab = loaded;
             // The animator state is expected to have the same name as the prefab.
             ScenePrefab.GetComponent<Animator>().Play(texture_name);
             Image img = WJUtils.FindComponent<Image>(ScenePrefab.gameObject, "sp_pen");

@@ -153,15 +153,17 @@ public class EditTipsText : MonoBehaviour
 
     private void ChangeTexture(string texture_name)
     {
-        if (ScenePrefab != null)
-        {
-            GameObject.Destroy(ScenePrefab);
-        }
         try
         {
+            // Loaded first, so a name with no prefab leaves the current one in place.
+            GameObject loaded = Common.InstantiateDump("UI/Prefab/TipsText/" + texture_name, this.gameObject);
+            if (ScenePrefab != null)
+            {
+                GameObject.Destroy(ScenePrefab);
+            }
             Input_PrefabName.text = texture_name;
             ScenePrefabName = texture_name;
-            ScenePrefab = Common.InstantiateDump("UI/Prefab/TipsText/" + texture_name, this.gameObject);
+            ScenePrefab = loaded;
 
             // If no template matches, temp is null and the following line throws, which the catch
             // below turns into a log.

@@ -83,9 +83,10 @@ public class EditorTests : EditorTest
         RectTransform icon = Icon("Edit_Fix01");
         Do("drag Editor_Fixation 100 -50");
         Assert.Equal(new Vector2(100, -50), icon.anchoredPosition);
+        // The corner follows the pointer about the fixed centre.
         Do("drag fix_size 40 20");
-        Assert.Equal(new Vector2(240, 80), icon.sizeDelta);
-        Assert.Equal(new Vector2(120, -40), icon.anchoredPosition);
+        Assert.Equal(new Vector2(280, 100), icon.sizeDelta);
+        Assert.Equal(new Vector2(100, -50), icon.anchoredPosition);
         Do("drag fix_rotate -300 -40");
         Assert.InRange(icon.localEulerAngles.z, 60, 90);
         Assert.Equal(icon.localEulerAngles.z, Get<RectTransform>("Editor_Fixation").localEulerAngles.z);

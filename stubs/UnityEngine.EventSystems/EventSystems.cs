@@ -129,10 +129,10 @@ namespace UnityEngine.EventSystems
             Send<IPointerClickHandler>(click, h => h.OnPointerClick(e));
         }
 
-        /// <summary>Presses on the object, drags by the delta in steps (a frame each), and releases.</summary>
-        public static void Drag(GameObject target, Vector2 delta, int steps, Action frame)
+        /// <summary>Presses on the object (at offset pixels from its centre), drags by the delta in steps (a frame each), and releases.</summary>
+        public static void Drag(GameObject target, Vector2 delta, int steps, Action frame, Vector2 offset = default)
         {
-            Vector2 start = ScreenPosition(target);
+            Vector2 start = ScreenPosition(target) + offset;
             PointerEventData e = new PointerEventData { position = start, pressPosition = start };
             Input.mousePosition = start;
             Input.MouseHeld = true;
