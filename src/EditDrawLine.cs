@@ -888,6 +888,7 @@ public class EditDrawLine : MonoBehaviour
         ChangeType(type,true);
         Vector2 pos2 = new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
         Rect_Side.anchoredPosition = pos2;
+        AllMove.GetComponent<RectTransform>().anchoredPosition = pos2;
         Rect_Side.localEulerAngles = new Vector3(0, 0, rotate);
         Rect_Side.sizeDelta = new Vector2(float.Parse(size[0]), float.Parse(size[1]));
 
@@ -904,7 +905,7 @@ public class EditDrawLine : MonoBehaviour
         }
         else if (type == LineType.CircleRing || type == LineType.CircleLine)//不能使用位置
         {
-
+            DrawCircle(Rect_Side.sizeDelta.y * 0.5f);
         }
         else
         {

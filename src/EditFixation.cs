@@ -16,11 +16,6 @@ public class EditFixation : MonoBehaviour
     /// Keeps width and height equal while resizing, for circles.
     /// </summary>
     public bool IsEqual;
-    /// <summary>
-    /// Frame pixels per unit of the reported size: 1 for pieces sized by sizeDelta, the icon's size
-    /// for pieces sized by scale.
-    /// </summary>
-    public Vector2 SizeUnit = Vector2.one;
 
     private RectTransform mRect;
     private RectTransform mSizeHandle;
@@ -53,13 +48,12 @@ public class EditFixation : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the frame on the piece: its position, its size (in the piece's units) and its angle.
-    /// It reports nothing.
+    /// Puts the frame on the piece: its position, its size and its angle. It reports nothing.
     /// </summary>
     public void SetSizeStart(Vector2 anchoredPos, Vector2 size, float angleZ)
     {
         mRect.anchoredPosition = anchoredPos;
-        mRect.sizeDelta = new Vector2(size.x * SizeUnit.x, size.y * SizeUnit.y);
+        mRect.sizeDelta = size;
         mRect.localEulerAngles = new Vector3(0, 0, angleZ);
     }
 
@@ -97,7 +91,7 @@ public class EditFixation : MonoBehaviour
     {
         if (Event_DragSize != null)
         {
-            Event_DragSize(mRect.anchoredPosition, new Vector2(mRect.sizeDelta.x / SizeUnit.x, mRect.sizeDelta.y / SizeUnit.y), mRect.localEulerAngles.z);
+            Event_DragSize(mRect.anchoredPosition, mRect.sizeDelta, mRect.localEulerAngles.z);
         }
     }
 }

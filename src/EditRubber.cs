@@ -335,6 +335,7 @@ public class EditRubber : MonoBehaviour
 
 
         Rect_LineRenderer.anchoredPosition = new Vector2(float.Parse(Arrlinepos[0]), float.Parse(Arrlinepos[1]));
+        Rect_Move.anchoredPosition = Rect_LineRenderer.anchoredPosition;
         Rect_LineRenderer.localEulerAngles = new Vector3(0, 0, angles);
         sEditorLis.ChangeInput01(angles);
 

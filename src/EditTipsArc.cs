@@ -101,7 +101,7 @@ public class EditTipsArc : MonoBehaviour
         // has to match a file in this folder.
         ObjIcon.sprite = Resources.Load<Sprite>("UI/Texture/Line/" + p);
     
-        // SetNativeSize replaces any size set before it, including the size applied in LoadJson.
+        // SetNativeSize replaces any size set before it, so LoadJson loads the sprite first.
         ObjIcon.SetNativeSize();
         Editor_Fixation.SetSizeStart(ObjIcon.rectTransform.anchoredPosition, ObjIcon.rectTransform.sizeDelta, ObjIcon.rectTransform.localEulerAngles.z);
     }
@@ -154,11 +154,11 @@ public class EditTipsArc : MonoBehaviour
         float rotate = float.Parse(Json_LineData["rotate"].ToString());
         
         TextureName = texture;
+        ClickNewTexture(texture);
         ObjIcon.rectTransform.localEulerAngles = new Vector3(0, 0, rotate);
         ObjIcon.rectTransform.sizeDelta = new Vector2(float.Parse(size[0]), float.Parse(size[1]));
         ObjIcon.rectTransform.anchoredPosition = new Vector2(float.Parse(linepos_[0]), float.Parse(linepos_[1]));
         Editor_Fixation.SetSizeStart(ObjIcon.rectTransform.anchoredPosition, ObjIcon.rectTransform.sizeDelta, ObjIcon.rectTransform.localEulerAngles.z);
-        ClickNewTexture(texture);
         sEditorLis.ChangeInput01(rotate);
     }
 

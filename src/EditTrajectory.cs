@@ -164,7 +164,7 @@ public class EditTrajectory : MonoBehaviour {
     void UpdateBezier (RectTransform p1, Vector2 p2) {
         PosValue0 = F_Left.anchoredPosition;
         PosValue1 = F_Bezier_01.anchoredPosition;
-        PosValue2 = F_Bezier_01.anchoredPosition;
+        PosValue2 = F_Bezier_02.anchoredPosition = F_Bezier_01.anchoredPosition;
         // The end markers are square and follow the line width, so they match a width loaded from
         // JSON.
         start_pos.rectTransform.sizeDelta = new Vector2 (sLineRenderer.startWidth, sLineRenderer.startWidth);
@@ -221,6 +221,7 @@ public class EditTrajectory : MonoBehaviour {
         // Texture and transform go first, then the handles, so the colliders are built last.
         ClickNewTexture (_texture);
         Rect_LineRenderer.anchoredPosition = new Vector2 (float.Parse (_Pos[0]), float.Parse (_Pos[1]));
+        Rect_Move.anchoredPosition = Rect_LineRenderer.anchoredPosition;
         Rect_LineRenderer.localEulerAngles = new Vector3 (0, 0, _rotate);
         sEditorLis.ChangeInput01 (_rotate);
         sLineRenderer.startWidth = _LineWidth;

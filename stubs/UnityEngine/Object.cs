@@ -100,6 +100,8 @@ namespace UnityEngine
                 Debug.LogWarning("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
+            // A UI graphic needs a RectTransform, so the plain Transform is turned into one.
+            if (typeof(UI.Graphic).IsAssignableFrom(type) && !(transform is RectTransform)) ReplaceTransform(new RectTransform());
             Component c = Engine.Create(type);
             c.m_GameObject = this;
             m_Components.Add(c);
