@@ -7,15 +7,9 @@ using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
-    {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-    }
-    public class AxisEventData : BaseEventData
-    {
-        public Vector2 moveVector;
-    }
+    public class BaseEventData { }
+    public class AxisEventData : BaseEventData { }
+
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
@@ -45,10 +39,7 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData e); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData e); }
 
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public bool IsActive() { return isActiveAndEnabled; }
-    }
+    public abstract class UIBehaviour : MonoBehaviour { }
 
     /// <summary>Receives every event; the game's subclass adds its own reaction after each base call.</summary>
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,

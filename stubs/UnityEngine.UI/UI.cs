@@ -24,20 +24,14 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public virtual Texture mainTexture { get { return null; } }
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
         internal string ColorText() { return m_Color.a < 1 ? " alpha " + m_Color.a.ToString("0.##") : ""; }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
         /// <summary>Takes the sprite's pixel size.</summary>
         public override void SetNativeSize()
@@ -65,7 +59,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         internal string m_Text = "";
-        public int fontSize = 14;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         internal override string Describe() { return "Text \"" + m_Text + "\""; }
     }
@@ -73,7 +66,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         internal bool Usable { get { return interactable && isActiveAndEnabled; } }
     }
 
@@ -154,7 +146,6 @@ namespace UnityEngine.UI
             }
         }
         public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); }
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
         internal override string Describe()
         {
             return "Dropdown " + m_Value + (m_Value < options.Count ? " \"" + options[m_Value].text + "\"" : "") + " of " + options.Count;
@@ -223,14 +214,4 @@ namespace UnityEngine.UI
     }
 
     public class GraphicRaycaster : UIBehaviour { }
-
-    public class CanvasScaler : UIBehaviour
-    {
-        public Vector2 referenceResolution = new Vector2(800, 600);
-    }
-
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic = true;
-    }
 }

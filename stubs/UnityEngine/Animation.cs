@@ -136,8 +136,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        /// <summary>Kept for prefabs; it starts nothing here.</summary>
-        public bool playOnAwake = true;
         [NonSerialized] private bool m_Playing;
         [NonSerialized] private float m_Delay;
         [NonSerialized] private float m_Time;
@@ -145,10 +143,6 @@ namespace UnityEngine
 
         /// <summary>True from Play (or PlayDelayed) until Stop or, when not looping, the clip's end.</summary>
         public bool isPlaying { get { return m_Playing; } }
-        /// <summary>The position in the clip, in seconds.</summary>
-        public float time { get { return m_Time; } set { m_Time = Math.Max(0, value); } }
-        /// <summary>How many times Play or PlayDelayed started a clip.</summary>
-        public int PlayCount { get { return m_PlayCount; } }
 
         public void Play() { PlayDelayed(0); }
         public void PlayDelayed(float delay)

@@ -22,10 +22,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
         internal void Resize(int w, int h, Color[] p) { width = w; height = h; pixels = p; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] c) { pixels = (Color[])c.Clone(); }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }
@@ -195,8 +191,6 @@ namespace UnityEngine
             color = source.color;
             name = source.name;
         }
-        public void SetTextureScale(string prop, Vector2 scale) { mainTextureScale = scale; }
-        public void SetTextureOffset(string prop, Vector2 offset) { mainTextureOffset = offset; }
     }
 
     public class PhysicsMaterial2D : Object

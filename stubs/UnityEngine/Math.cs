@@ -211,12 +211,6 @@ namespace UnityEngine
             float[] p = M;
             return new Vector3(p[0] * v.x + p[1] * v.y + p[2] * v.z + p[3], p[4] * v.x + p[5] * v.y + p[6] * v.z + p[7], p[8] * v.x + p[9] * v.y + p[10] * v.z + p[11]);
         }
-        public Vector3 MultiplyPoint3x4(Vector3 v) { return MultiplyPoint(v); }
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            float[] p = M;
-            return new Vector3(p[0] * v.x + p[1] * v.y + p[2] * v.z, p[4] * v.x + p[5] * v.y + p[6] * v.z, p[8] * v.x + p[9] * v.y + p[10] * v.z);
-        }
         public Matrix4x4 inverse
         {
             get
@@ -260,7 +254,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
         public static Color green { get { return new Color(0, 1, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color a, Color b, float t)
         {
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
@@ -324,7 +317,5 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static float value { get { return (float)rng.NextDouble(); } }
-        /// <summary>Reseeds the generator (for repeatable runs).</summary>
-        public static void InitState(int seed) { rng = new System.Random(seed); }
     }
 }

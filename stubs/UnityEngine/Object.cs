@@ -173,12 +173,6 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
         public void SendMessage(string method, object value) { Engine.SendMessage(this, method, value); }
         public void SendMessage(string method) { Engine.SendMessage(this, method, null); }
         public bool CompareTag(string t) { return tag == t; }

@@ -18,7 +18,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         private Vector2 m_Velocity;
-        private float m_AngularVelocity;
         private float m_GravityScale = 1;
         private bool m_Simulated = true;
         private RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
@@ -27,15 +26,9 @@ namespace UnityEngine
         private CollisionDetectionMode2D m_CollisionDetectionMode;
 
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
         public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
         public RigidbodyType2D bodyType { get { return m_BodyType; } set { m_BodyType = value; } }
-        public bool isKinematic
-        {
-            get { return m_BodyType == RigidbodyType2D.Kinematic; }
-            set { m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
         public bool useAutoMass { get { return m_UseAutoMass; } set { m_UseAutoMass = value; } }
         /// <summary>With useAutoMass, the sum of density x world area over the attached colliders
         /// (the set value while there are none).</summary>
@@ -287,12 +280,10 @@ namespace UnityEngine
     /// <summary>A contact as seen by one side: the other side's collider, body and object.</summary>
     public class Collision2D
     {
-        private readonly Collider2D m_Collider, m_OtherCollider;
-        internal Collision2D(Collider2D own, Collider2D other) { m_OtherCollider = own; m_Collider = other; }
+        private readonly Collider2D m_Collider;
+        internal Collision2D(Collider2D other) { m_Collider = other; }
         /// <summary>The other collider.</summary>
         public Collider2D collider { get { return m_Collider; } }
-        /// <summary>This side's own collider.</summary>
-        public Collider2D otherCollider { get { return m_OtherCollider; } }
         /// <summary>The other collider's body, or null.</summary>
         public Rigidbody2D rigidbody { get { return m_Collider.attachedRigidbody; } }
         /// <summary>The other side's body object if it has a body, else the other collider's object.</summary>
@@ -404,8 +395,8 @@ namespace UnityEngine
             }
             else
             {
-                Send(ca, "OnCollision" + suffix, new Collision2D(ca, cb));
-                Send(cb, "OnCollision" + suffix, new Collision2D(cb, ca));
+                Send(ca, "OnCollision" + suffix, new Collision2D(cb));
+                Send(cb, "OnCollision" + suffix, new Collision2D(ca));
             }
         }
         private static Collider2D ContactCollider(GameObject go)

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5;
-        public Color backgroundColor = Color.black;
         [NonSerialized] public RenderTexture targetTexture;
         /// <summary>Draws nothing: the target keeps blank pixels.</summary>
         public void Render() { }
@@ -49,15 +48,12 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     /// <summary>A canvas drawn by the main camera: it keeps its size and scales itself to fill the camera's view.</summary>
     public class Canvas : Behaviour, ITick
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
         public Camera worldCamera;
         public int sortingOrder;
-        public bool overrideSorting;
         /// <summary>Called by the host once the scene is built, and each frame.</summary>
         public void Fit()
         {
@@ -77,7 +73,6 @@ namespace UnityEngine
         public float alpha = 1;
         public bool blocksRaycasts = true;
         public bool interactable = true;
-        public bool ignoreParentGroups;
         internal override string Describe()
         {
             return "alpha " + alpha.ToString("0.##") + (blocksRaycasts ? "" : " no-input");
@@ -115,8 +110,6 @@ namespace UnityEngine
         public bool loop;
         public bool useWorldSpace;
         public LineAlignment alignment;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
 
         /// <summary>The points, for a prefab file.</summary>
         public Vector3[] positions { get { return (Vector3[])m_Positions.Clone(); } set { m_Positions = (Vector3[])value.Clone(); } }

@@ -237,15 +237,10 @@ namespace UnityEngine
         }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Data[key] = value; }
-        public static void SetFloat(string key, float value) { Data[key] = value; }
         public static void SetString(string key, string value) { Data[key] = value; }
-        public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { Data.Remove(key); }
-        public static void DeleteAll() { Data.Clear(); }
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
@@ -280,7 +275,6 @@ namespace UnityEngine
         /// <summary>Every frame lasts a fixed 1/60 s.</summary>
         public static float deltaTime { get { return 1f / 60f; } }
         public static float fixedDeltaTime { get { return 1f / 60f; } }
-        public static float unscaledDeltaTime { get { return 1f / 60f; } }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }
@@ -303,8 +297,6 @@ namespace UnityEngine
         private static HashSet<string> down = new HashSet<string>();
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(string key) { return down.Contains(key); }
-        public static bool GetKey(string key) { return down.Contains(key); }
-        public static bool GetMouseButton(int button) { return MouseHeld; }
         public static bool MouseHeld { get; set; }
         /// <summary>The key reads as pressed until the end of the next frame.</summary>
         public static void PressKey(string key) { down.Add(key); }

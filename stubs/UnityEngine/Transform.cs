@@ -47,7 +47,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int i) { return m_Children[i]; }
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -75,15 +74,11 @@ namespace UnityEngine
         }
         private static float Div(float a, float b) { return Math.Abs(b) < 1e-12f ? a : a / b; }
 
-        public void SetAsFirstSibling() { SetSibling(0); }
-        public void SetAsLastSibling() { SetSibling(int.MaxValue); }
-        public void SetSiblingIndex(int i) { SetSibling(i); }
-        private void SetSibling(int i)
+        public void SetAsFirstSibling()
         {
-            List<Transform> list = m_Parent != null ? m_Parent.m_Children : null;
-            if (list == null) { Engine.MoveRoot(gameObject, i); return; }
-            list.Remove(this);
-            list.Insert(Math.Min(Math.Max(i, 0), list.Count), this);
+            if (m_Parent == null) { Engine.MoveRoot(gameObject, 0); return; }
+            m_Parent.m_Children.Remove(this);
+            m_Parent.m_Children.Insert(0, this);
         }
 
         /// <summary>A child by name, or a path of names such as "ObjIcon/coins/destroy".</summary>
@@ -101,7 +96,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform GetChildByName(string name) { return Find(name); }
 
         public Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, m_LocalRotation, m_LocalScale); } }
         public Matrix4x4 localToWorldMatrix
@@ -135,10 +129,8 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.up, value), Vector3.forward); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
         {
@@ -152,12 +144,6 @@ namespace UnityEngine
                 localRotation = m_LocalRotation * Quaternion.Euler(x, y, z);
         }
         public void Rotate(Vector3 e) { Rotate(e.x, e.y, e.z); }
-        public void Translate(Vector3 d) { localPosition = localPosition + m_LocalRotation * d; }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
-        }
     }
 
     public sealed class RectTransform : Transform
@@ -179,11 +165,6 @@ namespace UnityEngine
         public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         /// <summary>The pivot's place relative to the anchors' reference point in the parent.</summary>
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalZ); }
-            set { m_AnchoredPosition = value; m_LocalZ = value.z; }
-        }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 offsetMin
         {
