@@ -2,7 +2,7 @@
 // Kill and the onUpdate/onComplete callbacks, for the calls the game makes (DOTween.To on a float,
 // Transform.DOLocalMove/DOLocalMoveY/DORotate, Image.DOColor). Left out: sequences, loops, pause and
 // play, relative and "from" tweens, speed-based tweens, the other shortcuts, eases and callbacks, the
-// rotate modes other than Fast, capacity settings, safe-mode options and DOTween's log.
+// rotate modes other than Fast, snapping (the game never asks for it), capacity settings, safe-mode options and DOTween's log.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InOutSine, InQuad, OutQuad, InCubic, OutCubic, OutQuart, OutElastic }
+    public enum Ease { Linear, InOutSine, OutQuad, OutCubic, OutQuart, OutElastic }
 
     public enum RotateMode { Fast }
 
@@ -75,15 +75,13 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
-                case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: return 1 - (1 - t) * (1 - t) * (1 - t);
                 case Ease.OutQuart: return 1 - (1 - t) * (1 - t) * (1 - t) * (1 - t);
                 case Ease.OutElastic:
                     if (t <= 0) return 0;
                     if (t >= 1) return 1;
                     return (float)(Math.Pow(2, -10 * t) * Math.Sin((t - 0.075) * 2 * Math.PI / 0.3) + 1);
-                default: return t * (2 - t); // OutQuad, also for Unset
+                default: return t * (2 - t); // OutQuad
             }
         }
     }
@@ -150,7 +148,6 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.m_Delay = delay; return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.m_Ease = ease; return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.m_Id = id; return t; }
@@ -163,7 +160,7 @@ namespace DG.Tweening
             Vector3 start = Vector3.zero;
             return DOTween.Add(new TweenerCore<Vector3, Vector3, VectorOptions>(), target, duration,
                 () => start = target.localPosition,
-                k => target.localPosition = Snap(k == 1 ? endValue : start + (endValue - start) * k, snapping));
+                k => target.localPosition = k == 1 ? endValue : start + (endValue - start) * k);
         }
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
@@ -175,7 +172,7 @@ namespace DG.Tweening
                 {
                     Vector3 p = target.localPosition;
                     p.y = k == 1 ? endValue : start + (endValue - start) * k;
-                    target.localPosition = Snap(p, snapping);
+                    target.localPosition = p;
                 });
         }
 
@@ -198,11 +195,6 @@ namespace DG.Tweening
             if (d > 180) d -= 360;
             if (d < -180) d += 360;
             return d;
-        }
-        private static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            if (!snapping) return v;
-            return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
         }
     }
 

@@ -37,7 +37,6 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         internal AnimationClip[] m_Clips = new AnimationClip[0];
-        public virtual AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
 
         internal static RuntimeAnimatorController Read(string fileText)
         {
@@ -55,29 +54,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Another controller's clips, looked up (and optionally replaced) by clip name.</summary>
+    /// <summary>Another controller's clips, looked up by clip name.</summary>
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
-        private RuntimeAnimatorController m_Controller;
-        private Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
-        public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public AnimationClip this[string clipName]
-        {
-            get { return FindClip(clipName); }
-            set { m_Overrides[clipName] = value; }
-        }
-        public override AnimationClip[] animationClips
-        {
-            get
-            {
-                if (m_Controller == null) return new AnimationClip[0];
-                return m_Controller.animationClips.Select(c => c != null && m_Overrides.TryGetValue(c.name, out AnimationClip o) ? o : c).ToArray();
-            }
-        }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimationClip this[string clipName] { get { return FindClip(clipName); } }
         internal override AnimationClip FindClip(string name)
         {
-            if (m_Overrides.TryGetValue(name, out AnimationClip o)) return o;
-            return m_Controller == null ? null : m_Controller.FindClip(name);
+            return runtimeAnimatorController == null ? null : runtimeAnimatorController.FindClip(name);
         }
     }
 
