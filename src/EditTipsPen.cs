@@ -98,18 +98,19 @@ public class EditTipsPen : MonoBehaviour
 
     private void ChangeTexture(string texture_name)
     {
+        // Only one scene prefab exists at a time; the previous one is removed before loading.
+        // Destroy takes effect at the end of the frame.
+        if (ScenePrefab != null)
+        {
+            GameObject.Destroy(ScenePrefab);
+        }
         try
         {
-            // Loaded first, so a name with no prefab leaves the current one in place. Only one
-            // scene prefab exists at a time; Destroy takes effect at the end of the frame.
-            GameObject loaded = Common.InstantiateDump("UI/Prefab/TipsPen/" + texture_name, this.gameObject);
-            if (ScenePrefab != null)
-            {
-                GameObject.Destroy(ScenePrefab);
-            }
+            // The name is stored before loading, so ToJson saves a typed name even when no prefab
+            // with that name loads.
             Input_PrefabName.text = texture_name;
             ScenePrefabName = texture_name;
-            ScenePrefab = loaded;
+            ScenePrefab = Common.InstantiateDump("UI/Prefab/TipsPen/" + texture_name, this.gameObject);
             // The animator state is expected to have the same name as the prefab.
             ScenePrefab.GetComponent<Animator>().Play(texture_name);
             Image img = WJUtils.FindComponent<Image>(ScenePrefab.gameObject, "sp_pen");

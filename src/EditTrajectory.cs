@@ -89,6 +89,7 @@ public class EditTrajectory : MonoBehaviour {
             panel.ED_Centered += OnClickCentered;
             panel.ED_Mirroring += OnClickMirroring;
             panel.ED_ChangeRectObj_01 += OnChangeAngles01;
+            panel.ED_ChangeLineWidth += OnChangeLineWidth;
         });
     }
     void OnClickCentered () {
@@ -102,6 +103,14 @@ public class EditTrajectory : MonoBehaviour {
     void OnChangeAngles01 (float angles) {
         Rect_LineRenderer.localEulerAngles = new Vector3 (0, 0, angles);
         sEditorLis.ChangeInput01 (angles);
+    }
+    /// <summary>
+    /// The slider value from 0 to 1 maps to a width of 0 to 100, as for a drawn line. The markers
+    /// and colliders follow as after a handle drag.
+    /// </summary>
+    void OnChangeLineWidth (float arg0) {
+        sLineRenderer.startWidth = 100 * arg0;
+        EndDrag (null, Vector2.zero);
     }
     void ClickNewTexture (string textureName) {
         TextureName = "component";
@@ -164,7 +173,7 @@ public class EditTrajectory : MonoBehaviour {
     void UpdateBezier (RectTransform p1, Vector2 p2) {
         PosValue0 = F_Left.anchoredPosition;
         PosValue1 = F_Bezier_01.anchoredPosition;
-        PosValue2 = F_Bezier_02.anchoredPosition = F_Bezier_01.anchoredPosition;
+        PosValue2 = F_Bezier_01.anchoredPosition;
         // The end markers are square and follow the line width, so they match a width loaded from
         // JSON.
         start_pos.rectTransform.sizeDelta = new Vector2 (sLineRenderer.startWidth, sLineRenderer.startWidth);

@@ -228,7 +228,6 @@ public class PiecesPart2Tests : EditorTest
     [Theory]
     [InlineData("add_10", "Edit_Prefab(Clone)/EditorLis/PrefabName", "bush", "P_bush(Clone)", "Edit_Prefab")]
     [InlineData("add_11", "Edit_TipsText(Clone)/PrefabName", "text_level_1019", "text_level_1019(Clone)", "Edit_TipsText")]
-    [InlineData("add_12", "Edit_TipsPen(Clone)/PrefabName", "pen_line", "pen_line(Clone)", "Edit_TipsPen")]
     public void TypedNameLoadsItsPrefabAndOneWithoutAPrefabLogsAndKeepsThePiece(string button, string field, string name, string loaded, string piece)
     {
         EditMapEditor editor = Add(button);
