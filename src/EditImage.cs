@@ -112,8 +112,7 @@ public class EditImage : MonoBehaviour
     private void ChangeTexture(string texture_name)
     {
         SpriteName = texture_name;
-        // Only SpriteName changes here; the Image's sprite is not assigned, and SetNativeSize
-        // resizes using whatever sprite is already on it.
+        Icon_image.sprite = Resources.Load<Sprite>("UI/Texture/Scene/" + texture_name);
         Icon_image.SetNativeSize();
     }
     // 从 JsonData 中初始化 图片对象

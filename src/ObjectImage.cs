@@ -25,6 +25,7 @@ public class ObjectImage : EffectWidget
     void InitData()
     {
         string icon = Json_LineData["texture"].ToString();
+        Icon_image.sprite = Resources.Load<Sprite>("UI/Texture/Scene/" + icon);
         // Position is read from "linepos", not "pos". Both it and "size" need two |-separated
         // numbers.
         string[] PosList = Json_LineData["linepos"].ToString().Split('|');
