@@ -193,6 +193,7 @@ public class EditMapLis : MonoBehaviour
 			Debug.LogError(Common.GetString("@1079"));
 			return;
 		}
+		path = arg0;
 		MapConfig = arg0 + "/MapConfig/";
 		MapBrief = arg0 + "/MapBrief/";
 		ResourceManager.CreateFile(MapConfig);

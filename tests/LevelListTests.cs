@@ -48,14 +48,14 @@ public class LevelListTests : EditorTest
     }
 
     [Fact]
-    public void EmptyPathPutsTheStartPathBackAndLogs()
+    public void EmptyPathPutsThePreviousPathBackAndLogs()
     {
         StartEditor();
         PlayerPrefs.FilePath = PlayerPrefs.FilePath;
         Scene.Start("EditScene");
         Do("type InputPath " + Path.Combine(Dir, "other"));
         Do("type InputPath");
-        Assert.Equal(Levels, Get<InputField>("InputPath").text);
+        Assert.Equal(Path.Combine(Dir, "other"), Get<InputField>("InputPath").text);
         Assert.Contains("Error: 关卡路径不能为空", Logs);
         Assert.Equal(Path.Combine(Dir, "other") + "/MapConfig/", EditMapLis.MapConfig);
     }
