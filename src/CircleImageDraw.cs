@@ -1,5 +1,6 @@
 /// <summary>
-/// Fills a circle, the largest that fits the object's rectangle, with the texture.
+/// The graphic of a round solid, whose collider is a circle. It shows the texture as
+/// ImageDrawBase does; cutting it to the circle is the renderer's part, which is left out.
 /// </summary>
 public class CircleImageDraw : ImageDrawBase
 {

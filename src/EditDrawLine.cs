@@ -893,9 +893,8 @@ public class EditDrawLine : MonoBehaviour
         Rect_Side.sizeDelta = new Vector2(float.Parse(size[0]), float.Parse(size[1]));
 
         Editor_Fixation.SetSizeStart(pos2, Rect_Side.sizeDelta, rotate);
-        // Free-form types rebuild editable point handles. Circles keep the points redrawn by
-        // ChangeType, and triangles and rectangles write their saved corners straight into the
-        // renderer.
+        // Free-form types rebuild editable point handles. Circles are redrawn at the loaded size,
+        // and triangles and rectangles write their saved corners straight into the renderer.
         if (type == LineType.Line || type == LineType.Track || type == LineType.RingLine)
         {
             for (int i = 0; i < lis_pos.Count; i++)

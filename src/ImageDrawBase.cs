@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Fills a solid object's shape with the texture of its behaviour, tiled through its material:
-/// this one a rectangle, CircleImageDraw a circle and TriangleImgaeDraw a triangle. The texture of
+/// Shows the texture of a solid object's behaviour, tiled through its material: this one for a
+/// rectangular solid, CircleImageDraw for a round one and TriangleImgaeDraw for a triangular one.
+/// Cutting the texture to the shape is the renderer's part, which is left out. The texture of
 /// a key ("component", "muwen", "gravity", "seesaw", "rotate", "move", "pitfall", "spring") is
 /// UI/Texture/Scene/&lt;key&gt;.
 /// </summary>

@@ -1,5 +1,7 @@
 /// <summary>
-/// Fills a triangle with its apex at the top centre and its base along the bottom with the texture.
+/// The graphic of a triangular solid, whose collider has its apex at the top centre and its base
+/// along the bottom. It shows the texture as ImageDrawBase does; cutting it to the triangle is the
+/// renderer's part, which is left out.
 /// </summary>
 public class TriangleImgaeDraw : ImageDrawBase
 {
