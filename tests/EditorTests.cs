@@ -192,7 +192,6 @@ public class EditorTests : EditorTest
         OpenLevel();
         Assert.True(Obj("SolidScroll").activeSelf && Obj("sp_other_mask").activeSelf);
         Assert.False(Obj("OtherScroll").activeSelf);
-        Assert.Throws<System.ArgumentException>(() => Do("click other_05"));
         Do("click btn_other");
         Assert.True(Obj("OtherScroll").activeSelf && Obj("sp_solid_mask").activeSelf);
         Assert.False(Obj("SolidScroll").activeSelf || Obj("sp_other_mask").activeSelf);

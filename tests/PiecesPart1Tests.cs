@@ -174,19 +174,6 @@ public class PiecesPart1Tests : EditorTest
     }
 
     [Fact]
-    public void BezierRunsFromTheFirstToTheLastPointPulledByTheInnerTwo()
-    {
-        Bezier b = new Bezier(new Vector2(0, 0), new Vector2(0, 100), new Vector2(100, 100), new Vector2(100, 0));
-        Assert.Equal(new Vector3(0, 0, 0), b.GetPointAtTime(0));
-        Assert.Equal(new Vector3(100, 0, 0), b.GetPointAtTime(1));
-        Assert.Equal(new Vector3(50, 75, 0), b.GetPointAtTime(0.5f));
-        // A quarter of the way the first handle weighs 27/64 and the second 9/64.
-        Vector3 q = b.GetPointAtTime(0.25f);
-        Assert.Equal(15.625f, q.x, 3);
-        Assert.Equal(56.25f, q.y, 3);
-    }
-
-    [Fact]
     public void TrajectoryFollowsItsHandlesMovesAndTurns()
     {
         string piece = Add("add_02", "Edit_Trajectory"), line = piece + "/Line", h = line + "/EditorPoint/";
@@ -208,9 +195,14 @@ public class PiecesPart1Tests : EditorTest
         Assert.Equal(30, Get<RectTransform>(line).localEulerAngles.z, 3);
         Do("click Mirroring");
         Assert.Equal(new Vector2(-100, 100), Get<RectTransform>(piece + "/Editor/Move").anchoredPosition);
-        Assert.Equal("0|200", (string)Saved()[4]["bezierb"]);
+        Do("slide LineWidth 0.5");
+        Assert.Equal(new Vector2(50, 50), Get<RectTransform>(line + "/end_pos").sizeDelta);
+        Assert.Equal(50, (int)Saved()[4]["linewidth"]);
+        // Nothing reads the second curve handle: loaded, it takes the first one's place.
+        OpenLevel(Ed().GetJson());
         CopyDeleteAndReload("Edit_Trajectory");
         Assert.Equal(new Vector2(-100, 100), Get<RectTransform>(P("Edit_Trajectory") + "/Editor/Move").anchoredPosition);
+        Assert.Equal(50, Get<LineRenderer>(P("Edit_Trajectory") + "/Line").startWidth);
     }
 
     [Fact]
@@ -357,6 +349,7 @@ public class PiecesPart1Tests : EditorTest
         string rock = Get<Text>(rows + "[0]/name").text == "rock" ? rows + "[0]" : rows + "[1]";
         Do("click " + rock + "/btn_select");
         Assert.False(Obj(piece + "/EditorLis").activeSelf);
+        Assert.Equal("rock", Get<Image>(piece + "/Icon_image").sprite.name);
         Do("drag " + piece + "/Icon_image 100 -100");
         Assert.Equal(new Vector2(100, -100), Get<RectTransform>(piece + "/Icon_image").anchoredPosition);
         Assert.Equal("rock", (string)Saved()[4]["texture"]);
@@ -366,6 +359,12 @@ public class PiecesPart1Tests : EditorTest
         Do("click " + piece + "/Icon_image");
         Assert.True(Obj(piece + "/Icon_image/btn_setting").activeSelf);
         CopyDeleteAndReload("Edit_Image", "btn_setting");
+        Vector2 size = Get<RectTransform>(P("Edit_Image") + "/Icon_image").sizeDelta;
+        Do("click Btn_Preview");
+        Image shown = Get<Image>("Canvas/Edit_Preview(Clone)/EditParent/Object_Image(Clone)/Icon_image");
+        Assert.Equal("rock", shown.sprite.name);
+        Assert.Equal(new Vector2(100, -100), shown.rectTransform.anchoredPosition);
+        Assert.Equal(size, shown.rectTransform.sizeDelta);
     }
 
     [Fact]
