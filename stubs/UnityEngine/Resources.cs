@@ -56,10 +56,10 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(GameObject)) && (file = FileWith(basePath, ".prefab")) != null)
                 return Prefab.Load(file);
             if (type.IsAssignableFrom(typeof(Texture2D)) && (file = FileWith(basePath, ".png")) != null)
-                return Png.Read(File.ReadAllBytes(file));
+                return ImageConversion.Read(File.ReadAllBytes(file));
             if (type.IsAssignableFrom(typeof(Sprite)) && (file = FileWith(basePath, ".png")) != null)
             {
-                Texture2D tex = Png.Read(File.ReadAllBytes(file));
+                Texture2D tex = ImageConversion.Read(File.ReadAllBytes(file));
                 return tex == null ? null : new Sprite(tex);
             }
             if (type.IsAssignableFrom(typeof(AudioClip)) && (file = FileWith(basePath, ".wav", ".ogg", ".mp3")) != null)
