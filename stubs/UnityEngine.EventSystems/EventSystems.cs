@@ -14,10 +14,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public bool dragging { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -109,13 +105,9 @@ namespace UnityEngine.EventSystems
         {
             Vector2 at = ScreenPosition(target);
             Input.mousePosition = at;
-            PointerEventData e = new PointerEventData { position = at, pressPosition = at };
-            GameObject down = Handler<IPointerDownHandler>(target);
+            PointerEventData e = new PointerEventData { position = at };
             GameObject click = Handler<IPointerClickHandler>(target);
-            e.pointerPress = click;
-            Input.MouseHeld = true;
-            Send<IPointerDownHandler>(down, h => h.OnPointerDown(e));
-            Input.MouseHeld = false;
+            Send<IPointerDownHandler>(Handler<IPointerDownHandler>(target), h => h.OnPointerDown(e));
             Send<IPointerUpHandler>(Handler<IPointerUpHandler>(target), h => h.OnPointerUp(e));
             Send<IPointerClickHandler>(click, h => h.OnPointerClick(e));
         }
@@ -124,13 +116,10 @@ namespace UnityEngine.EventSystems
         public static void Drag(GameObject target, Vector2 delta, int steps, Action frame, Vector2 offset = default)
         {
             Vector2 start = ScreenPosition(target) + offset;
-            PointerEventData e = new PointerEventData { position = start, pressPosition = start };
+            PointerEventData e = new PointerEventData { position = start };
             Input.mousePosition = start;
-            Input.MouseHeld = true;
             Send<IPointerDownHandler>(Handler<IPointerDownHandler>(target), h => h.OnPointerDown(e));
             GameObject drag = Handler<IDragHandler>(target) ?? Handler<IBeginDragHandler>(target);
-            e.pointerDrag = drag;
-            e.dragging = true;
             Send<IInitializePotentialDragHandler>(drag, h => h.OnInitializePotentialDrag(e));
             Send<IBeginDragHandler>(drag, h => h.OnBeginDrag(e));
             frame();
@@ -143,7 +132,6 @@ namespace UnityEngine.EventSystems
                 Send<IDragHandler>(drag, h => h.OnDrag(e));
                 frame();
             }
-            Input.MouseHeld = false;
             Send<IPointerUpHandler>(Handler<IPointerUpHandler>(target), h => h.OnPointerUp(e));
             // As in the engine, a release on the object that took both the press and the drag is also a click.
             GameObject press = Handler<IPointerDownHandler>(target) ?? Handler<IPointerClickHandler>(target);

@@ -16,26 +16,19 @@ namespace UnityEngine.Events
             try { call(); }
             catch (Exception e) { Debug.LogException(e); }
         }
-        public abstract int ListenerCount { get; }
     }
 
     public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) Call(() => c()); }
-        public override int ListenerCount { get { return calls.Count; } }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg) { foreach (UnityAction<T0> c in calls.ToArray()) Call(() => c(arg)); }
-        public override int ListenerCount { get { return calls.Count; } }
     }
 }

@@ -16,13 +16,8 @@ namespace UnityEngine.UI
         public bool raycastTarget = true;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         /// <summary>The graphic's material; without one set, a default material of its own.</summary>
-        public virtual Material material
-        {
-            get { return m_Material ?? (m_Material = new Material(Shader.Find("UI/Default"))); }
-            set { m_Material = value; }
-        }
+        public virtual Material material { get { return m_Material ?? (m_Material = new Material(Shader.Find("UI/Default"))); } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public virtual Texture mainTexture { get { return null; } }
         public virtual void SetNativeSize() { }
         internal string ColorText() { return m_Color.a < 1 ? " alpha " + m_Color.a.ToString("0.##") : ""; }
     }
@@ -32,7 +27,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
         /// <summary>Takes the sprite's pixel size.</summary>
         public override void SetNativeSize()
         {
@@ -45,7 +39,6 @@ namespace UnityEngine.UI
     {
         public Texture texture;
         public Rect uvRect = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture { get { return texture; } }
         public override void SetNativeSize()
         {
             if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
@@ -73,7 +66,7 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
         [NonSerialized] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
         public void OnPointerClick(PointerEventData e) { if (Usable) m_OnClick.Invoke(); }
         internal override string Describe() { return "Button" + (interactable ? "" : " disabled"); }
     }
@@ -101,18 +94,15 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         [NonSerialized] private SliderEvent m_OnValueChanged = new SliderEvent();
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue = 0;
-        public float maxValue = 1;
-        public bool wholeNumbers;
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
         internal float m_Value;
+        /// <summary>Kept within 0..1.</summary>
         public float value
         {
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.RoundToInt(v);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 m_OnValueChanged.Invoke(v);
@@ -127,11 +117,10 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
         [NonSerialized] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
         public List<OptionData> options = new List<OptionData>();
         internal int m_Value;
         public int value
@@ -158,10 +147,8 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         [NonSerialized] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [NonSerialized] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Graphic placeholder;
-        public Text textComponent;
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
         internal string m_Text = "";
         public string text
         {
@@ -171,11 +158,11 @@ namespace UnityEngine.UI
                 string v = value ?? "";
                 if (v == m_Text) return;
                 m_Text = v;
-                if (textComponent != null) textComponent.text = v;
                 m_OnValueChanged.Invoke(v);
             }
         }
-        public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
+        /// <summary>No label is drawn.</summary>
+        public void ForceLabelUpdate() { }
         /// <summary>What a person does: types the text, then leaves the field.</summary>
         public void EndEdit() { m_OnEndEdit.Invoke(m_Text); }
         internal override string Describe() { return "InputField \"" + m_Text + "\""; }
@@ -188,7 +175,6 @@ namespace UnityEngine.UI
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
-        public bool vertical = true;
         public void OnBeginDrag(PointerEventData e) { }
         public void OnEndDrag(PointerEventData e) { }
         public void OnDrag(PointerEventData e)
@@ -197,7 +183,7 @@ namespace UnityEngine.UI
             if (content == null || cam == null || !Usable()) return;
             Transform space = content.parent;
             Vector2 d = space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position)) - space.InverseTransformPoint(cam.ScreenToWorldPoint(e.position - e.delta));
-            content.anchoredPosition += new Vector2(horizontal ? d.x : 0, vertical ? d.y : 0);
+            content.anchoredPosition += new Vector2(horizontal ? d.x : 0, d.y);
             Clamp();
         }
         void ITick.Tick(float dt) { if (content != null) Clamp(); }

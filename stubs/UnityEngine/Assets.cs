@@ -62,18 +62,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect textureRect { get; private set; }
-        public Rect rect { get { return textureRect; } }
-        internal Sprite(Texture2D tex)
-        {
-            texture = tex;
-            textureRect = new Rect(0, 0, tex.width, tex.height);
-        }
-        public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot)
-        {
-            return new Sprite(tex) { textureRect = rect };
-        }
+        internal Sprite(Texture2D tex) { textureRect = new Rect(0, 0, tex.width, tex.height); }
     }
 
     public class Shader : Object
@@ -84,19 +74,13 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Texture mainTexture;
         public Vector2 mainTextureScale = Vector2.one;
-        public Vector2 mainTextureOffset;
-        public Color color = Color.white;
-        public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
+        public Material(Shader shader) { name = shader == null ? "" : shader.name; }
         public Material(Material source)
         {
-            shader = source.shader;
             mainTexture = source.mainTexture;
             mainTextureScale = source.mainTextureScale;
-            mainTextureOffset = source.mainTextureOffset;
-            color = source.color;
             name = source.name;
         }
     }

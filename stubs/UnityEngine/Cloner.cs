@@ -48,7 +48,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, true);
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             if (src.transform is RectTransform) go.ReplaceTransform(new RectTransform());
             map[src] = go;
             map[src.transform] = go.transform;

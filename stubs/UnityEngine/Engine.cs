@@ -37,7 +37,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             invokes.Clear();
             Time.time = 0;
-            Time.frameCount = 0;
             Input.Clear();
             Resets?.Invoke();
         }
@@ -48,7 +47,6 @@ namespace UnityEngine
         {
             RunStarts();
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             foreach (MonoBehaviour mb in Behaviours()) if (mb.m_Started && Alive(mb)) CallMessage(mb, "FixedUpdate");
             foreach (MonoBehaviour mb in Behaviours()) if (mb.m_Started && Alive(mb)) CallMessage(mb, "Update");
             RunInvokes();
@@ -58,7 +56,6 @@ namespace UnityEngine
                     foreach (Component c in go.m_Components.ToList())
                         if (c is ITick t && !c.m_Destroyed && (!(c is Behaviour b) || b.m_Enabled))
                             try { t.Tick(Time.deltaTime); } catch (Exception e) { Debug.LogException(e); }
-            foreach (MonoBehaviour mb in Behaviours()) if (mb.m_Started && Alive(mb)) CallMessage(mb, "LateUpdate");
             Input.EndFrame();
             ProcessDestroys();
         }
@@ -142,15 +139,12 @@ namespace UnityEngine
                 foreach (Component c in g.m_Components.ToList()) Wake(c);
             }
         }
+        /// <summary>The scripts of an object that has just become inactive get OnEnable again when it comes back.</summary>
         internal static void Deactivate(GameObject go)
         {
-            foreach (GameObject g in Subtree(go).ToList())
-                foreach (Component c in g.m_Components.ToList())
-                    if (c is MonoBehaviour mb && mb.m_OnEnabled)
-                    {
-                        mb.m_OnEnabled = false;
-                        CallMessage(mb, "OnDisable");
-                    }
+            foreach (GameObject g in Subtree(go))
+                foreach (Component c in g.m_Components)
+                    if (c is MonoBehaviour mb) mb.m_OnEnabled = false;
         }
         private static void RunStarts()
         {
@@ -209,11 +203,7 @@ namespace UnityEngine
         }
         internal static bool IsInvoking(MonoBehaviour mb, string method)
         {
-            return invokes.Any(p => p.target == mb && (method == null || p.method == method));
-        }
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            invokes.RemoveAll(p => (object)p.target == mb && (method == null || p.method == method));
+            return invokes.Any(p => p.target == mb && p.method == method);
         }
         private static void RunInvokes()
         {
@@ -271,9 +261,7 @@ namespace UnityEngine
         }
         private static void EndScript(Component c)
         {
-            if (!(c is MonoBehaviour mb)) return;
-            if (mb.m_OnEnabled) { mb.m_OnEnabled = false; CallMessage(mb, "OnDisable"); }
-            if (mb.m_Awoken) CallMessage(mb, "OnDestroy");
+            if (c is MonoBehaviour mb && mb.m_Awoken) CallMessage(mb, "OnDestroy");
         }
     }
 }

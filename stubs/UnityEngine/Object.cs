@@ -29,20 +29,8 @@ namespace UnityEngine
 
         /// <summary>Removed at the end of the current frame; it stays usable until then.</summary>
         public static void Destroy(Object obj) { if ((object)obj != null) Engine.QueueDestroy(obj); }
-        public static void Destroy(Object obj, float delay) { Destroy(obj); }
         public static T Instantiate<T>(T original) where T : Object { return Cloner.Instantiate(original, null, true); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Cloner.Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return Cloner.Instantiate(original, parent, worldPositionStays);
-        }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.AllObjects())
-                foreach (Component c in go.m_Components)
-                    if (c is T t && go.activeInHierarchy) return t;
-            return null;
-        }
     }
 
     public sealed class GameObject : Object
@@ -52,9 +40,7 @@ namespace UnityEngine
         /// <summary>A loaded prefab: never in the scene, never woken.</summary>
         [NonSerialized] internal bool m_IsAsset;
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool asset)
         {
@@ -173,9 +159,6 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public void SendMessage(string method, object value) { Engine.SendMessage(this, method, value); }
-        public void SendMessage(string method) { Engine.SendMessage(this, method, null); }
-        public bool CompareTag(string t) { return tag == t; }
     }
 
     public class Component : Object
@@ -184,12 +167,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public T GetComponent<T>() where T : class { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return m_GameObject.GetComponent(t); }
-        public T[] GetComponents<T>() where T : class { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) where T : class { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() where T : class
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -199,8 +177,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
-        public void SendMessage(string method, object value) { Engine.SendMessage(m_GameObject, method, value); }
         /// <summary>Called once when the component is attached, before any script message.</summary>
         internal virtual void OnAdded() { }
         /// <summary>Called after the component's fields were copied from an original by Instantiate.</summary>
@@ -222,7 +198,7 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && gameObject != null && gameObject.activeInHierarchy)
                 {
                     if (value) Engine.Wake(mb);
-                    else if (mb.m_OnEnabled) { mb.m_OnEnabled = false; Engine.CallMessage(mb, "OnDisable"); }
+                    else mb.m_OnEnabled = false;
                 }
             }
         }
@@ -239,9 +215,6 @@ namespace UnityEngine
         /// <summary>Calls the named method (private ones included) after the delay in seconds.</summary>
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public static void print(object message) { Debug.Log(message); }
     }
 }

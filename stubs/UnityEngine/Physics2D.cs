@@ -282,14 +282,10 @@ namespace UnityEngine
     {
         private readonly Collider2D m_Collider;
         internal Collision2D(Collider2D other) { m_Collider = other; }
-        /// <summary>The other collider.</summary>
-        public Collider2D collider { get { return m_Collider; } }
-        /// <summary>The other collider's body, or null.</summary>
-        public Rigidbody2D rigidbody { get { return m_Collider.attachedRigidbody; } }
         /// <summary>The other side's body object if it has a body, else the other collider's object.</summary>
         public GameObject gameObject
         {
-            get { Rigidbody2D rb = rigidbody; return rb != null ? rb.gameObject : m_Collider.gameObject; }
+            get { Rigidbody2D rb = m_Collider.attachedRigidbody; return rb != null ? rb.gameObject : m_Collider.gameObject; }
         }
         public Transform transform { get { return gameObject.transform; } }
     }
@@ -297,15 +293,11 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         private Collider2D m_Collider;
-        private Vector2 m_Point;
         private float m_Distance;
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance) { m_Collider = collider; m_Point = point; m_Distance = distance; }
-        public Collider2D collider { get { return m_Collider; } }
+        internal RaycastHit2D(Collider2D collider, float distance) { m_Collider = collider; m_Distance = distance; }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        /// <summary>Where the ray enters the collider's world bounds (the origin when it starts inside).</summary>
-        public Vector2 point { get { return m_Point; } }
+        /// <summary>How far along the ray it enters the collider's world bounds (0 when it starts inside).</summary>
         public float distance { get { return m_Distance; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
     }
 
     public static class Physics2D
@@ -357,7 +349,7 @@ namespace UnityEngine
                 float enter = 0, exit = Math.Max(0, distance);
                 if (Slab(origin.x, d.x, b.Value.xMin, b.Value.xMax, ref enter, ref exit)
                     && Slab(origin.y, d.y, b.Value.yMin, b.Value.yMax, ref enter, ref exit))
-                    hits.Add(new RaycastHit2D(c, origin + d * enter, enter));
+                    hits.Add(new RaycastHit2D(c, enter));
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

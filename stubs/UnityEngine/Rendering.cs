@@ -9,7 +9,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera looking along +z; the screen is Screen.width x Screen.height pixels.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         [NonSerialized] public RenderTexture targetTexture;
         /// <summary>Draws nothing: the target keeps blank pixels.</summary>
@@ -52,12 +51,10 @@ namespace UnityEngine
     /// <summary>A canvas drawn by the main camera: it keeps its size and scales itself to fill the camera's view.</summary>
     public class Canvas : Behaviour, ITick
     {
-        public Camera worldCamera;
-        public int sortingOrder;
         /// <summary>Called by the host once the scene is built, and each frame.</summary>
         public void Fit()
         {
-            Camera cam = worldCamera ?? Camera.main;
+            Camera cam = Camera.main;
             RectTransform rt = transform as RectTransform;
             if (cam == null || rt == null || transform.parent != null) return;
             float s = 2f * cam.orthographicSize / rt.sizeDelta.y;
@@ -72,7 +69,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
         internal override string Describe()
         {
             return "alpha " + alpha.ToString("0.##") + (blocksRaycasts ? "" : " no-input");
@@ -85,7 +81,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_OwnMaterial;
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         /// <summary>This renderer's own material: the shared one is copied on first use, as in the engine.</summary>
         public Material material
         {
@@ -96,10 +91,9 @@ namespace UnityEngine
             }
             set { m_Material = value; m_OwnMaterial = true; }
         }
-        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_OwnMaterial = false; } }
     }
 
-    public enum LineAlignment { View, Local, TransformZ = 1 }
+    public enum LineAlignment { View, Local }
 
     public class LineRenderer : Renderer
     {
@@ -111,8 +105,6 @@ namespace UnityEngine
         public bool useWorldSpace;
         public LineAlignment alignment;
 
-        /// <summary>The points, for a prefab file.</summary>
-        public Vector3[] positions { get { return (Vector3[])m_Positions.Clone(); } set { m_Positions = (Vector3[])value.Clone(); } }
         public int positionCount
         {
             get { return m_Positions.Length; }
@@ -141,10 +133,5 @@ namespace UnityEngine
     }
 
     /// <summary>A particle effect: only its object is used; nothing is emitted.</summary>
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class ParticleSystem : Component { }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type type)
         {
             if (string.IsNullOrEmpty(path) || Path.IsPathRooted(path) || path.Contains("..") || path.Contains(":") || path.Contains("\\") || RootPath == null)
@@ -173,7 +172,6 @@ namespace UnityEngine
             if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt32());
             if (t == typeof(Vector2)) return new Vector2(F(v, 0), F(v, 1));
             if (t == typeof(Vector3)) return new Vector3(F(v, 0), F(v, 1), v.GetArrayLength() > 2 ? F(v, 2) : 0);
-            if (t == typeof(Vector4)) return new Vector4(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (t == typeof(Color)) return new Color(F(v, 0), F(v, 1), F(v, 2), v.GetArrayLength() > 3 ? F(v, 3) : 1);
             if (t == typeof(Rect)) return new Rect(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (t == typeof(Quaternion)) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
@@ -237,7 +235,6 @@ namespace UnityEngine
         }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Data[key] = value; }
         public static void SetString(string key, string value) { Data[key] = value; }
@@ -248,7 +245,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -261,13 +258,10 @@ namespace UnityEngine
             else Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 
     public static class Time
@@ -276,13 +270,11 @@ namespace UnityEngine
         public static float deltaTime { get { return 1f / 60f; } }
         public static float fixedDeltaTime { get { return 1f / 60f; } }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
     }
 
     public static class Screen
@@ -297,10 +289,9 @@ namespace UnityEngine
         private static HashSet<string> down = new HashSet<string>();
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(string key) { return down.Contains(key); }
-        public static bool MouseHeld { get; set; }
         /// <summary>The key reads as pressed until the end of the next frame.</summary>
         public static void PressKey(string key) { down.Add(key); }
         internal static void EndFrame() { down.Clear(); }
-        internal static void Clear() { down.Clear(); MouseHeld = false; mousePosition = Vector3.zero; }
+        internal static void Clear() { down.Clear(); mousePosition = Vector3.zero; }
     }
 }

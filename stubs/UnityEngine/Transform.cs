@@ -44,7 +44,6 @@ namespace UnityEngine
             get { return m_Parent; }
             set { SetParent(value, true); }
         }
-        public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int i) { return m_Children[i]; }
 
@@ -125,9 +124,8 @@ namespace UnityEngine
                 return s;
             }
         }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.right, value), Vector3.forward); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.up, value), Vector3.forward); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -143,7 +141,6 @@ namespace UnityEngine
             else
                 localRotation = m_LocalRotation * Quaternion.Euler(x, y, z);
         }
-        public void Rotate(Vector3 e) { Rotate(e.x, e.y, e.z); }
     }
 
     public sealed class RectTransform : Transform
@@ -166,26 +163,6 @@ namespace UnityEngine
         /// <summary>The pivot's place relative to the anchors' reference point in the parent.</summary>
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-        public Vector2 offsetMin
-        {
-            get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 d = value - offsetMin;
-                m_SizeDelta -= d;
-                m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
-                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
-            }
-        }
 
         private Vector2 ParentSize()
         {
@@ -204,7 +181,7 @@ namespace UnityEngine
         {
             if (!(m_Parent is RectTransform p)) return Vector2.zero;
             Rect pr = p.rect;
-            Vector2 a = Vector2.Lerp(m_AnchorMin, m_AnchorMax, 0) + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot);
+            Vector2 a = m_AnchorMin + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot);
             return pr.min + Vector2.Scale(a, pr.size);
         }
         public override Vector3 localPosition
