@@ -279,7 +279,7 @@ public class PiecesPart1Tests : EditorTest
         // One dash per segment, as long as the segment and turned along it.
         RectTransform dash = Get<RectTransform>(piece + "/dotline(Clone)[1]");
         Assert.Equal(new Vector2(150, 0), dash.anchoredPosition);
-        Near(new Vector2(Mathf.Sqrt(50000), 16), dash.sizeDelta);
+        Near(new Vector2(System.MathF.Sqrt(50000), 16), dash.sizeDelta);
         Assert.Equal(63.43f, dash.localEulerAngles.z, 2);
         Do("click BackGround");
         Do("click " + piece + "/dotline(Clone)[0]/select");
