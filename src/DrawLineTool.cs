@@ -67,12 +67,12 @@ public class DrawLineTool : EffectWidget
     /// </summary>
     private void BeginDrag(PointerEventData eventData)
     {
-        mLis_LinePos.Clear();
-        mLis_LineData.Clear();
-
         //创建一条新线画线
         if (NowLine == null)
         {
+            mLis_LinePos.Clear();
+            mLis_LineData.Clear();
+
 			Vector2 stratPos = PositionConvert(eventData.position);
 
             var LW = L2W(stratPos);
@@ -191,7 +191,31 @@ public class DrawLineTool : EffectWidget
         
         if (NowLine == null)
         {
+            // A press that started no line hands nothing on, so what it touched is forgotten.
+            sObjectRocket = null;
+            sObjectMountPoint = null;
+            sObjectTips = null;
             return;
+        }
+
+        if (sObjectTips != null)
+        {
+            // When the stroke touched a tips object outside the editor, the hand-drawn line is
+            // discarded and the stored tips path is drawn in its place, after which the tips
+            // object fades out. This comes first, so a rocket or mount point gets the line that
+            // stays.
+            if (!IsEdit)
+            {
+                Destroy(NowLine.sLineRenderer.material);
+                Destroy(NowLine.sLineRenderer.gameObject);
+                NowLine = null;
+
+                NowLine = DrawTipsLine(sObjectTips.lis_Position);
+                sObjectTips.CloseAssistDrawLine();
+                sObjectTips.FadeOutAndDestroy(null, 0.3f, Ease.Linear);
+                sObjectTips = null;
+            }
+
         }
 
         // Each captured object is handed the finished line's body once and then cleared, so it
@@ -209,28 +233,10 @@ public class DrawLineTool : EffectWidget
             sObjectMountPoint = null;
         }
 
-        if (sObjectTips != null)
-        {
-            // When the stroke touched a tips object outside the editor, the hand-drawn line is
-            // discarded and the stored tips path is drawn in its place, after which the tips
-            // object fades out.
-            if (!IsEdit)
-            {
-                Destroy(NowLine.sLineRenderer.gameObject);
-                NowLine = null;
 
-                NowLine = DrawTipsLine(sObjectTips.lis_Position);
-                sObjectTips.CloseAssistDrawLine();
-                sObjectTips.FadeOutAndDestroy(null, 0.3f, Ease.Linear);
-                sObjectTips = null;
-            }
-
-        }
-
-
-        // These are the same list objects that the next stroke clears, not copies.
-        NowLine.Lis_LineData = mLis_LineData;
-        NowLine.Lis_LinePos = mLis_LinePos;
+        // Copies, for the next stroke clears the working lists.
+        NowLine.Lis_LineData = new List<LineData>(mLis_LineData);
+        NowLine.Lis_LinePos = new List<Vector2>(mLis_LinePos);
 
         // The collider is 15 units narrower than the drawn width; physics stays off until the
         // collider exists.

@@ -1,6 +1,7 @@
 using LitJson;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -701,6 +702,7 @@ public class EditDrawLine : MonoBehaviour
         // The slider value from 0 to 1 maps to a width of 0 to 100. LoadJson divides by 100 to
         // turn a saved width back into a slider value.
         Line_Side.startWidth = 100 * arg0;
+        Line_Side.endWidth = Line_Side.startWidth;
     }
 
 
@@ -940,11 +942,11 @@ public class EditDrawLine : MonoBehaviour
         // as an object.
         string json = "\"name\":\"" + "Edit_Line" + "\",";
         json += "\"texture\":\"" + TextureName + "\",";
-        json += "\"linewidth\":" + Line_Side.startWidth + ",";
+        json += "\"linewidth\":" + Line_Side.startWidth.ToString(CultureInfo.InvariantCulture) + ",";
 
         // lineradius is written from half the height, but LoadJson reads it and never uses it; the
         // size field is what restores the circle.
-        json += "\"lineradius\":" + Rect_Side.sizeDelta.y * 0.5f + ",";
+        json += "\"lineradius\":" + (Rect_Side.sizeDelta.y * 0.5f).ToString(CultureInfo.InvariantCulture) + ",";
 
         json += "\"type\":" + (int)E_LineType + ",";
         json += "\"loop\":" + ((!IsLoop) ? 0 : 1) + ",";
@@ -952,7 +954,7 @@ public class EditDrawLine : MonoBehaviour
         json += "\"rigidbody\":" + ((!IsRigidbody) ? 0 : 1) + ",";
         json += "\"move\":" + ((!IsMove) ? 0 : 1) + ",";
         json += "\"showline\":" + ((!IsShowLine) ? 0 : 1) + ",";
-        json += "\"rotate\":" + Rect_Side.localEulerAngles.z + ",";
+        json += "\"rotate\":" + Rect_Side.localEulerAngles.z.ToString(CultureInfo.InvariantCulture) + ",";
 
         json += "\"linepos\":\"" + Rect_Side.anchoredPosition.x + "|" + Rect_Side.anchoredPosition.y + "\",";
         json += "\"size\":\"" + Rect_Side.sizeDelta.x + "|" + Rect_Side.sizeDelta.y + "\",";

@@ -1688,9 +1688,11 @@ public class EditMapEditor : EffectWidget
     /// </summary>
     private void Thumbnail()
     {
-        Snapshoot();
+        // Both captures are written or shown by now, so their textures are released.
+        Destroy(Snapshoot());
         mEdit.gameObject.SetActive(true);
         mSnapshoot.gameObject.SetActive(false);
+        Destroy(mSnapshoot.texture);
 
         if (OnClickSaveOver != null)
         {

@@ -103,14 +103,19 @@ public class EditMapLis : MonoBehaviour
     }
 	private void InitTexture()
 	{
+		// The previews made for the list before are released, for the rows take the new ones.
+		foreach (Texture2D old in mLis_Texture)
+			Destroy (old);
 		mLis_Texture.Clear();
 		for (int i = 0; i < lis_MapTemplate.Count; i++) {
 			// Exactly one entry is added per template, so texture indices stay aligned with
 			// template indices in UpdateItemInfo.
-			Texture2D mTexture = new Texture2D (256, 256);
+			Texture2D mTexture;
 			byte[] bytes = ResourceManager.LoadImageByte(MapBrief, "level_" + lis_MapTemplate[i].key);
-			if (bytes != null)
+			if (bytes != null) {
+				mTexture = new Texture2D (256, 256);
 				mTexture.LoadImage (bytes);
+			}
 			else
 				mTexture = Resources.Load<Texture2D> (MapBrief + "level_" + lis_MapTemplate[i].key);
 			mLis_Texture.Add (mTexture);

@@ -158,12 +158,13 @@ public class EditPrefab : MonoBehaviour
     public string ToJson()
     {
         // Returns a fragment with no outer braces, so the caller must wrap it. Position is written
-        // as "x|y", the format LoadJson splits.
+        // as "x|y", the format LoadJson splits. It is the icon's, which the scene object copies,
+        // so a piece with no prefab loaded yet saves too.
         string s = "\"name\":\"Edit_Prefab\"," +
               "\"prefab_name\":\"" + ScenePrefabName + "\"," +
-              "\"pos\":\"" + ScenePrefab.transform.localPosition.x + "|" +
-              ScenePrefab.transform.localPosition.y + "\"," +
-              "\"rot\":\"" + ScenePrefab.transform.localEulerAngles.z + "\"";
+              "\"pos\":\"" + Icon_image.transform.localPosition.x + "|" +
+              Icon_image.transform.localPosition.y + "\"," +
+              "\"rot\":\"" + Icon_image.transform.localEulerAngles.z + "\"";
         return s;
     }
 }

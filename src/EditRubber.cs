@@ -220,7 +220,7 @@ public class EditRubber : MonoBehaviour
     /// </summary>
     private void ClickNewTexture(string textureName)
     {
-        TextureName = "Rubber_mid";
+        TextureName = textureName;
         //---清除材质
         Destroy(sLineRenderer.material);
         // The old material is destroyed before a new one replaces it, so repeated texture changes
@@ -282,7 +282,7 @@ public class EditRubber : MonoBehaviour
         // The rotate handle snaps back to the origin after each step.
         dragObj.anchoredPosition = Vector2.zero;
         //----信息面板
-        sEditorLis.ChangeInput01(Rect_LineRenderer.localEulerAngles.z + ang);
+        sEditorLis.ChangeInput01(Rect_LineRenderer.localEulerAngles.z);
     }
 
     /// <summary>

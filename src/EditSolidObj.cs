@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System;
 
@@ -233,10 +234,14 @@ public class EditSolidObj : MonoBehaviour
             sRawImageMove.NeedSelfAdaption = true; 
         }
 
-        // Each call adds another Button and listener to btn_select, so calling ChangeType more
-        // than once makes one click run OnClickSelect that many times.
-        Button btn_select = WJUtils.FindComponent<RectTransform>(gameObject, "btn_select").gameObject.AddComponent<Button>();
-        btn_select.onClick.AddListener(OnClickSelect);
+        // btn_select gets its Button and listener on the first call only, so one click selects
+        // once however often the shape changes.
+        GameObject select = WJUtils.FindComponent<RectTransform>(gameObject, "btn_select").gameObject;
+        if (select.GetComponent<Button>() == null)
+        {
+            Button btn_select = select.AddComponent<Button>();
+            btn_select.onClick.AddListener(OnClickSelect);
+        }
 
         // Re-applies the current behaviour so the new draw component gets its texture.
         ClickNewTexture(eAttributeType);
@@ -254,6 +259,8 @@ public class EditSolidObj : MonoBehaviour
         eAttributeType = type;
         mSetRotate.gameObject.SetActive(eAttributeType == AttributeType.FixedRotation);
         mSetMove.gameObject.SetActive(eAttributeType == AttributeType.Move);
+        // The seesaw marker shows for the seesaw alone.
+        WJUtils.FindComponent<RectTransform>(gameObject, "sp_gravity").gameObject.SetActive(false);
 
         if (eAttributeType == AttributeType.Move)
         {
@@ -425,9 +432,8 @@ public class EditSolidObj : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the body of a JSON object without outer braces; the caller wraps it. Numbers go
-    /// through the current culture, so a comma decimal separator would make text LoadJson cannot
-    /// parse.
+    /// Builds the body of a JSON object without outer braces; the caller wraps it. The bare numbers
+    /// are written with a dot whatever the culture, so the JSON stays valid.
     /// </summary>
     public string ToJson()
     {
@@ -438,8 +444,8 @@ public class EditSolidObj : MonoBehaviour
           "\"rigidbody\":" + (IsOpenRigidbody?1:0) +","+
           "\"loop\":" + (IsLoop ? 1 : 0) + "," +
           "\"rot_directio\":" + fRotate_Directio + "," +
-          "\"rot_time\":" + fRotate_Time + "," +
-          "\"move_speed\":" + fMove_Speed + ",";
+          "\"rot_time\":" + fRotate_Time.ToString(CultureInfo.InvariantCulture) + "," +
+          "\"move_speed\":" + fMove_Speed.ToString(CultureInfo.InvariantCulture) + ",";
         string MoveLineJson=string.Empty;
         if(MoveLine!=null)
         {

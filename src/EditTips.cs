@@ -547,6 +547,9 @@ public class EditTips : MonoBehaviour
     {
         string linepos = TryGetData(Json_LineData, "linepos");
         string[] linepos_ = linepos.Split('|');
+        // Data with no "linepos" leaves the line where it is.
+        if (linepos_.Length >= 2)
+            Rect_Side.anchoredPosition = new Vector2(float.Parse(linepos_[0]), float.Parse(linepos_[1]));
         // A missing "loop" key defaults to "1", so data that lacks it loads as a closed loop.
         bool loop = int.Parse( TryGetData(Json_LineData, "loop" ,"1")) == 1;
         string vec = (TryGetData(Json_LineData, "vec"));

@@ -89,6 +89,7 @@ public class EditTipsText : MonoBehaviour
 
     private void OnClickCentered()
     {
+        if (null == txt) return;
         // Keeps y and zeroes x, e.g. (120, 40) becomes (0, 40). Both masks then follow the text.
         this.txt.rectTransform.anchoredPosition = new Vector2(0, this.txt.rectTransform.anchoredPosition.y);
 
@@ -98,6 +99,7 @@ public class EditTipsText : MonoBehaviour
     }
     private void OnClickMirroring()
     {
+        if (null == txt) return;
         // Flips x around the parent anchor, e.g. (120, 40) becomes (-120, 40).
         this.txt.rectTransform.anchoredPosition = new Vector2(this.txt.rectTransform.anchoredPosition.x*-1, this.txt.rectTransform.anchoredPosition.y);
 
@@ -226,10 +228,10 @@ public class EditTipsText : MonoBehaviour
 
     public string ToJson()
     {
-        // Requires a loaded text; txt is null until ChangeTexture succeeds. The position is read
-        // from the text, not from the masks.
+        // The position is read from dragmask, which the text follows, so a piece whose text has not
+        // loaded saves too.
         string data = "\"name\":\"Edit_TipsText\"," +
-                       "\"pos\":\"" + this.txt.rectTransform.anchoredPosition.x + "|" + this.txt.rectTransform.anchoredPosition.y + "\","  +
+                       "\"pos\":\"" + this.dragmask.anchoredPosition.x + "|" + this.dragmask.anchoredPosition.y + "\","  +
                       "\"prefab_name\":\"" + ScenePrefabName + "\"";
         return data;
     }

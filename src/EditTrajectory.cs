@@ -1,5 +1,6 @@
 using LitJson;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -110,10 +111,11 @@ public class EditTrajectory : MonoBehaviour {
     /// </summary>
     void OnChangeLineWidth (float arg0) {
         sLineRenderer.startWidth = 100 * arg0;
+        sLineRenderer.endWidth = sLineRenderer.startWidth;
         EndDrag (null, Vector2.zero);
     }
     void ClickNewTexture (string textureName) {
-        TextureName = "component";
+        TextureName = textureName;
         Destroy (sLineRenderer.material);
         sLineRenderer.material = new Material (Shader.Find ("UI/Unlit/Detail"));
         sLineRenderer.material.mainTexture = UGUITexture.GetLineTexture (textureName);
@@ -162,7 +164,7 @@ public class EditTrajectory : MonoBehaviour {
         Rect_LineRenderer.localEulerAngles = new Vector3 (0, 0, Rect_LineRenderer.localEulerAngles.z + angles);
         // Snaps the Rotate handle back to its origin after each step.
         dragObj.anchoredPosition = Vector2.zero;
-        sEditorLis.ChangeInput01 (Rect_LineRenderer.localEulerAngles.z + angles);
+        sEditorLis.ChangeInput01 (Rect_LineRenderer.localEulerAngles.z);
     }
     Vector2 StartClickPos;
     /// <summary>
@@ -234,6 +236,7 @@ public class EditTrajectory : MonoBehaviour {
         Rect_LineRenderer.localEulerAngles = new Vector3 (0, 0, _rotate);
         sEditorLis.ChangeInput01 (_rotate);
         sLineRenderer.startWidth = _LineWidth;
+        sLineRenderer.endWidth = _LineWidth;
         F_Left.anchoredPosition = _start;
         F_Bezier_01.anchoredPosition = _beziera;
         F_Bezier_02.anchoredPosition = _beziera;
@@ -244,8 +247,8 @@ public class EditTrajectory : MonoBehaviour {
 
     /// <summary>
     /// Returns the object body without the outer braces, so the caller has to wrap it. Points are
-    /// written as "x|y" strings, the format LoadJson splits on. linewidth is a bare number, which
-    /// LoadJson also accepts because it parses the value's text.
+    /// written as "x|y" strings, the format LoadJson splits on. linewidth is a bare number, written
+    /// with a dot in any culture, which LoadJson also accepts because it parses the value's text.
     /// </summary>
     public string ToJson () {
         string outData = "\"name\":\"Edit_Trajectory\",";
@@ -255,7 +258,7 @@ public class EditTrajectory : MonoBehaviour {
         outData += "\"beziera\":\"" + F_Bezier_01.anchoredPosition.x + "|" + F_Bezier_01.anchoredPosition.y + "\",";
         outData += "\"bezierb\":\"" + F_Bezier_02.anchoredPosition.x + "|" + F_Bezier_02.anchoredPosition.y + "\",";
         outData += "\"end\":\"" + F_Right.anchoredPosition.x + "|" + F_Right.anchoredPosition.y + "\",";
-        outData += "\"linewidth\":" + sLineRenderer.startWidth + ",";
+        outData += "\"linewidth\":" + sLineRenderer.startWidth.ToString (CultureInfo.InvariantCulture) + ",";
         // These four flags are always written as the same constants.
         outData += "\"collider\":" + 1 + ",";
         outData += "\"rigidbody\":" + 0 + ",";

@@ -160,11 +160,12 @@ public class EditorLis : EffectWidget
         Btn_SetDirection_01.onClick.AddListener(OnClickDirection01);
         Slider_LineWidth.onValueChanged.AddListener(OnClicLineWidth);
 
-        // Only the value-changed handlers are attached here; the end-edit handlers for these three
-        // fields are never attached in this file.
         Input_SetRotate_Direction.onValueChanged.AddListener(OnDirectionChanged);
+        Input_SetRotate_Direction.onEndEdit.AddListener(OnEndEditDirection);
         Input_SetRotate_Time.onValueChanged.AddListener(OnTimeChanged);
+        Input_SetRotate_Time.onEndEdit.AddListener(OnEndEditTime);
         Input_SetMove_Speed.onValueChanged.AddListener(OnSpeedChanged);
+        Input_SetMove_Speed.onEndEdit.AddListener(OnEndEditSpeed);
     }
 
     #region 运动方向

@@ -23,16 +23,16 @@ public class EditorTrackModel : MonoBehaviour {
     }
 
     /// <summary>
-    /// float.Parse throws on empty or non-numeric text. Only X is taken from the field; Y comes
-    /// from the last Y typed, not from TrackPos.
+    /// Empty or non-numeric text leaves the point as it is. Only X is taken from the field; Y
+    /// stays as TrackPos has it.
     /// </summary>
     private void EditTrackX(string pos_X)
     {
-        float _x = float.Parse(pos_X);
-        if (TrackPos.x != _x)
+        float _x = 0;
+        if (float.TryParse(pos_X, out _x) && TrackPos.x != _x)
         {
             Input_X = _x;
-            TrackPos = new Vector2(Input_X, Input_Y);
+            TrackPos = new Vector2(Input_X, TrackPos.y);
             if (OnEditTrack != null)
             {
                 OnEditTrack();
@@ -41,11 +41,11 @@ public class EditorTrackModel : MonoBehaviour {
     }
     private void EditTrackY(string pos_Y)
     {
-        float _y = float.Parse(pos_Y);
-        if (TrackPos.y != _y)
+        float _y = 0;
+        if (float.TryParse(pos_Y, out _y) && TrackPos.y != _y)
         {
             Input_Y = _y;
-            TrackPos = new Vector2(Input_X, Input_Y);
+            TrackPos = new Vector2(TrackPos.x, Input_Y);
             if (OnEditTrack != null)
             {
                 OnEditTrack();

@@ -65,12 +65,13 @@ public class LineTool : MonoBehaviour
         // overwritten on every call.
         PolygonCollider2D collider2D = lineRenderer.gameObject.GetComponent<PolygonCollider2D>();
         // With fewer than two points there is no segment, so the collider is disabled and null is
-        // returned.
+        // returned. A line that has grown since gets it back.
         if (lineRenderer.positionCount < 2)
         {
             collider2D.enabled = false;
             return null;
         }
+        collider2D.enabled = true;
      
 
         //偏移值方向（宽的一半）

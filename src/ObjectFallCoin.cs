@@ -151,6 +151,8 @@ public class ObjectFallCoin : EffectWidget
             {
                 LevelUI.Inst.CutDown((int)StartCountDownLastTime);
             }
+            // The countdown ends once it has shown 0.
+            IsStartCountDown = StartCountDownLastTime > 0;
         }
     }
 }

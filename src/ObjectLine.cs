@@ -94,6 +94,7 @@ public class ObjectLine : EffectWidget
         uLineRenderer.positionCount = mLis_Position.Length;
         uLineRenderer.SetPositions(mLis_Position);
         uLineRenderer.startWidth = lineWitdh;
+        uLineRenderer.endWidth = lineWitdh;
         uLineRenderer.loop = isLoop;
 
         // Position is applied before the collider is built so the collider is generated after the

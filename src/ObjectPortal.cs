@@ -134,9 +134,10 @@ public class ObjectPortal : EffectWidget
                 Destroy(ball.transform.parent.gameObject);
             }
         }
-        else
+        else if (_msg != null)
         {
-            // Speed is kept but direction is replaced by this portal's facing.
+            // Speed is kept but direction is replaced by this portal's facing. An object with no
+            // ColliderMessage is not the arriving ball.
             _msg.gameObject.GetComponent<Rigidbody2D>().velocity = Portal_01.transform.right * vec_Velocity.magnitude;
             Graphic_Portal_01.AnimationState.SetAnimation(3, "aniClickOut", false);
         }
@@ -184,7 +185,7 @@ public class ObjectPortal : EffectWidget
                 Destroy(ball.transform.parent.gameObject);
             }
         }
-        else
+        else if (_msg != null)
         {
             _msg.gameObject.GetComponent<Rigidbody2D>().velocity = Portal_02.transform.right * vec_Velocity.magnitude;
             Graphic_Portal_02.AnimationState.SetAnimation(3, "aniClickOut", false);

@@ -53,6 +53,7 @@ public class ObjectTrajectory : EffectWidget
             uLineRenderer.SetPosition(i - 1, bezier.GetPointAtTime(i * 0.01f));
         }
         uLineRenderer.startWidth = lineWitdh;
+        uLineRenderer.endWidth = lineWitdh;
         rLineRenderer.anchoredPosition = linePosition;
 
         if (haveCollider)
