@@ -38,8 +38,13 @@ public class LevelListTests : EditorTest
         File.WriteAllBytes(Path.Combine(Levels, "MapBrief", "level_1002.png"), new Texture2D(8, 6).EncodeToPNG());
         StartEditor();
         Assert.True(Directory.Exists(Path.Combine(Levels, "MapConfig")));
-        Assert.Equal(8, Get<RawImage>(Content + "/1/sp_map").texture.width);
+        Texture shown = Get<RawImage>(Content + "/1/sp_map").texture;
+        Assert.Equal(8, shown.width);
         Assert.Null(Get<RawImage>(Content + "/0/sp_map").texture);
+        // Read again, the previews replace the old ones, which are released.
+        Do("type InputPath " + Levels);
+        Assert.True(shown == null);
+        Assert.Equal(8, Get<RawImage>(Content + "/1/sp_map").texture.width);
 
         PlayerPrefs.FilePath = PlayerPrefs.FilePath;
         Scene.Start("EditScene");

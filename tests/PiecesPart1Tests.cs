@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -60,6 +61,7 @@ public class PiecesPart1Tests : EditorTest
         Do("click Toggle_Rigidbody");
         LineRenderer r = Get<LineRenderer>(line);
         Assert.Equal(50, r.startWidth);
+        Assert.Equal(50, r.endWidth);
         Assert.Equal("black", r.material.mainTexture.name);
         Assert.True(r.loop);
         Assert.False(Get<Rigidbody2D>(line).simulated);
@@ -197,6 +199,7 @@ public class PiecesPart1Tests : EditorTest
         Assert.Equal(new Vector2(-100, 100), Get<RectTransform>(piece + "/Editor/Move").anchoredPosition);
         Do("slide LineWidth 0.5");
         Assert.Equal(new Vector2(50, 50), Get<RectTransform>(line + "/end_pos").sizeDelta);
+        Assert.Equal(50, Get<LineRenderer>(line).endWidth);
         Assert.Equal(50, (int)Saved()[4]["linewidth"]);
         // Nothing reads the second curve handle: loaded, it takes the first one's place.
         OpenLevel(Ed().GetJson());
@@ -235,7 +238,55 @@ public class PiecesPart1Tests : EditorTest
         Assert.True(Obj(P("Edit_SolidObj", 0) + "/Editor").activeSelf && !Obj(P("Edit_SolidObj", 2) + "/Editor").activeSelf);
         Do("drag " + P("Edit_SolidObj", 0) + "/Editor/Editor_Fixation/fix_size 50 0");
         Assert.Equal(new Vector2(200, 200), (Vector2)Get<RectTransform>(P("Edit_SolidObj", 0) + "/ObjIcon").localScale);
+        // Set again, the shape keeps one select button.
+        Get<EditSolidObj>(P("Edit_SolidObj", 0)).SetTypeAndAttribute(EditSolidObj.ObjType.Circle, EditSolidObj.AttributeType.Component);
+        Assert.Single(Obj(P("Edit_SolidObj", 0) + "/ObjIcon/btn_select").GetComponents<Button>());
         CopyDeleteAndReload("Edit_SolidObj");
+    }
+
+    [Fact]
+    public void LoadedTexturesAndFractionsAreSavedBackAsValidJsonInACommaCulture()
+    {
+        OpenLevel(("{'root':[{'name':'Edit_Rubber','texture':'black','rotate':'0','linepos':'0|0','start':'-100|0','end':'100|0'},"
+            + "{'name':'Edit_Trajectory','linepos':'0|0','rotate':'0','start':'-100|0','beziera':'0|100','bezierb':'0|100','end':'100|0','linewidth':50.5,"
+            + "'collider':1,'rigidbody':0,'move':0,'showline':1,'texture':'black'},"
+            + "{'name':'Edit_SolidObj','texture':'rotate','functiontype':3,'type':0,'rot_time':1.5,'move_speed':2.5,'vec':'','size':'1|1','pos':'0|0','rotate':'0'},"
+            + "{'name':'Edit_Line','texture':'black','type':'2','loop':'0','collider':'1','rigidbody':'1','move':'0','showline':'1','rotate':'10.5',"
+            + "'linewidth':'20.5','lineradius':'0','linepos':'0|0','size':'200|20','vec':'-100|0|100|0|'}]}").Replace('\'', '"'));
+        Assert.Equal("black", Get<LineRenderer>(P("Edit_Rubber") + "/Line").material.mainTexture.name);
+        Assert.Equal("black black", (string)Saved()[2]["texture"] + " " + (string)Saved()[3]["texture"]);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        string json;
+        try { json = Ed().GetJson(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        JsonData saved = JsonMapper.ToObject(json)["root"];
+        Assert.Equal("50.5 1.5 2.5 20.5 10.5", saved[3]["linewidth"] + " " + saved[4]["rot_time"] + " " + saved[4]["move_speed"] + " " + saved[5]["linewidth"] + " " + saved[5]["rotate"]);
+    }
+
+    [Fact]
+    public void TrackPointFieldsChangeTheirOwnCoordinateAndIgnoreText()
+    {
+        GameObject row = new GameObject("TrackModel");
+        foreach (string name in new[] { "Input_X", "Input_Y" })
+            new GameObject(name).AddComponent<InputField>().transform.SetParent(row.transform);
+        new GameObject("Btn_Delete").AddComponent<Button>().transform.SetParent(row.transform);
+        EditorTrackModel model = row.AddComponent<EditorTrackModel>();
+        model.TrackPos = new Vector2(3, 4);
+        Engine.Frame();
+        InputField x = WJUtils.FindComponent<InputField>(row, "Input_X"), y = WJUtils.FindComponent<InputField>(row, "Input_Y");
+        x.text = "";
+        x.EndEdit();
+        y.text = "a";
+        y.EndEdit();
+        Assert.Equal(new Vector2(3, 4), model.TrackPos);
+        x.text = "7";
+        x.EndEdit();
+        Assert.Equal(new Vector2(7, 4), model.TrackPos);
+        y.text = "-2";
+        y.EndEdit();
+        Assert.Equal(new Vector2(7, -2), model.TrackPos);
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
     }
 
     [Fact]

@@ -231,6 +231,8 @@ public class PiecesPart2Tests : EditorTest
     public void TypedNameLoadsItsPrefabAndOneWithoutAPrefabLogsAndKeepsThePiece(string button, string field, string name, string loaded, string piece)
     {
         EditMapEditor editor = Add(button);
+        // With nothing loaded yet, the piece saves too.
+        Assert.Equal("", S(Nodes(editor, piece)[0], "prefab_name"));
         Do("type " + Parent + field + " " + name);
         Obj(Parent + piece + "(Clone)/" + loaded);
         string json = editor.GetJson();

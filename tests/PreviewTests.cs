@@ -76,6 +76,8 @@ public class PreviewTests : EditorTest
         Assert.Equal(new Vector2(500, 300), Get<RectTransform>(Ep + "Object_Fix21(Clone)/ObjIcon").anchoredPosition);
         Assert.Equal("Green", Get<Spine.Unity.SkeletonGraphic>(Ep + "Object_Portal(Clone)/Portal_02").initialSkinName);
         Assert.Equal(2, Get<LineRenderer>(Ep + "Object_Line(Clone)/Line").positionCount);
+        Assert.Equal(20, Get<LineRenderer>(Ep + "Object_Line(Clone)/Line").endWidth);
+        Assert.Equal(20, Get<LineRenderer>(Ep + "Object_Trajectory(Clone)/Line").endWidth);
         Assert.Equal(1, Count(Pv + "/EditTips/Object_Tips(Clone)", "line(Clone)"));
         NoErrors();
     }
@@ -97,6 +99,21 @@ public class PreviewTests : EditorTest
         Do("drag " + Panel + " 300 0");
         Assert.Equal(1, Count(Panel, "LineModel(Clone)"));
         Assert.Equal("320", Length());
+        // A second press while drawing goes on with the line.
+        UGUIEvent pad = Get<UGUIEvent>(Panel);
+        Vector2 at = UnityEngine.EventSystems.Pointer.ScreenPosition(Obj(Panel));
+        foreach (float y in new[] { -100f, -200f })
+            pad.OnPointerDown(new UnityEngine.EventSystems.PointerEventData { position = at + new Vector2(0, y) });
+        pad.OnDrag(new UnityEngine.EventSystems.PointerEventData { position = at + new Vector2(0, -300) });
+        pad.OnPointerUp(new UnityEngine.EventSystems.PointerEventData { position = at + new Vector2(0, -300) });
+        LineRenderer second = Get<LineRenderer>(Line + "[1]");
+        Assert.Equal(3, second.positionCount);
+        // A tap's line has no collider; grown later, it gets it back.
+        second.positionCount = 1;
+        LineTool.TrajectoryCreatePolygonCollider(second, 15);
+        second.positionCount = 2;
+        LineTool.TrajectoryCreatePolygonCollider(second, 15);
+        Assert.True(Get<PolygonCollider2D>(Line + "[1]").enabled);
     }
 
     [Fact]
@@ -220,21 +237,25 @@ public class PreviewTests : EditorTest
     [Fact]
     public void StrokeOverAGuidePathTakesThePath()
     {
-        Preview(Pig, Coins3, "{'name':'Edit_Tips','linepos':'0|0','loop':'0','vec':'-100|-200|100|-200|'}");
+        // The rocket on the stroke carries the path's line, the one that stays.
+        Preview(Pig, Coins3, "{'name':'Edit_Tips','linepos':'0|0','loop':'0','vec':'-100|-200|100|-200|'}", "{'name':'Edit_Rocket','pos':'0|-100','rotate':'0'}");
         Do("drag " + Panel + " 0 -300");
         LineRenderer line = Get<LineRenderer>(Line);
         Assert.Equal(new[] { new Vector3(-100, -200, 0), new Vector3(100, -200, 0) }, Enumerable.Range(0, line.positionCount).Select(line.GetPosition));
         Assert.Equal(1, Count(Panel, "LineModel(Clone)"));
         Assert.False(Get<BoxCollider2D>(Pv + "/EditTips/Object_Tips(Clone)/line(Clone)").enabled);
         Assert.Equal("200", Length());
+        Vector3 start = Obj(Line).transform.position;
         Do("wait 0.4");
         Assert.Null(Scene.Find(Pv + "/EditTips/Object_Tips(Clone)"));
+        Assert.True(Obj(Line).transform.position.y > start.y);
     }
 
     [Fact]
     public void StrokeThroughARocketAndAMountPointHandsThemTheLine()
     {
-        Preview(Pig, Coins3, "{'name':'Edit_MountPoint','pos':'100|0'}", "{'name':'Edit_Rocket','pos':'250|0','rotate':'0'}");
+        Preview(Pig, Coins3, "{'name':'Edit_MountPoint','pos':'100|0'}", "{'name':'Edit_Rocket','pos':'250|0','rotate':'0'}",
+            "{'name':'Edit_MountPoint','pos':'-600|0'}", "{'name':'Edit_Conveyor','size':'300|40','pos':'-600|0','rotate':'0','friction':'1'}");
         Do("drag " + Panel + " 300 0");
         Assert.Same(Body(Line), Get<HingeJoint2D>(Ep + "Object_MountPoint(Clone)/ObjIcon").connectedBody);
         Assert.Equal(2, Count(Ep + "Object_Rocket(Clone)", "ObjRocket(Clone)"));
@@ -243,6 +264,12 @@ public class PreviewTests : EditorTest
         RectTransform fired = Get<RectTransform>(Ep + "Object_Rocket(Clone)/ObjRocket(Clone)");
         Assert.True(fired.anchoredPosition.y > 250);
         Assert.True(Obj(Line).transform.position.y > start.y);
+        // A press on a mount point under a conveyor starts no line, and the next line, drawn away from it, is not hung on it.
+        Do("drag " + Panel + " 0 0 -600 0");
+        Assert.Equal(1, Count(Panel, "LineModel(Clone)"));
+        Do("drag " + Panel + " 300 0 -300 -300");
+        Assert.Equal(2, Count(Panel, "LineModel(Clone)"));
+        Assert.Null(Get<HingeJoint2D>(Ep + "Object_MountPoint(Clone)[1]/ObjIcon").connectedBody);
     }
 
     [Fact]
