@@ -61,26 +61,26 @@ public class SoundTemplate
 			#region
 			SoundTemplate item = new SoundTemplate();
 			item.key = "Common:button";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"button";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "button";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			// The key must be unique; Dictionary.Add throws ArgumentException on a duplicate.
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "BGM:bg";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"bg";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)true;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "bg";
+			item.Delay = 0;
+			item.IsLoop = true;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
@@ -88,122 +88,122 @@ public class SoundTemplate
 			item.key = "SFX:write";
 			// This entry names its own key as MutexSoundID, so it refers to itself; the
 			// write_noink entry does the same.
-			item.MutexSoundID = (string)"SFX:write";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"write";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "SFX:write";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "write";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:write_noink";
-			item.MutexSoundID = (string)"SFX:write_noink";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"write_noink";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "SFX:write_noink";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "write_noink";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:star";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"star";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "star";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:slide";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"slide";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "slide";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:complete";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"complete";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "complete";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:coinin";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
 			// The only sound here with a nonzero MutexGapTime (0.1 seconds); all others use 0.
-			item.MutexGapTime = (float)0.1f;
-			item.Name = (string)"coinin";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexGapTime = 0.1f;
+			item.Name = "coinin";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:rocker";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"rocker";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "rocker";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:fullcoin";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"fullcoin";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "fullcoin";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:crash";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"crash";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "crash";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SoundTemplate();
 			item.key = "SFX:hit";
-			item.MutexSoundID = (string)"";
-			item.MutexAndStopSoundID = (string)"";
-			item.MutexGapTime = (float)0f;
-			item.Name = (string)"hit";
-			item.Delay = (float)0;
-			item.IsLoop = (bool)false;
-			item.Volume = (float)1f;
+			item.MutexSoundID = "";
+			item.MutexAndStopSoundID = "";
+			item.MutexGapTime = 0f;
+			item.Name = "hit";
+			item.Delay = 0;
+			item.IsLoop = false;
+			item.Volume = 1f;
 			msData.Add(item.key, item);
 			#endregion
 		}

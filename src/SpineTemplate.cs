@@ -63,574 +63,574 @@ public class SpineTemplate
 			#region
 			SpineTemplate item = new SpineTemplate();
 			item.key = "1001";
-			item.SpinePath = (string)"level_1001";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"30,-60";
-			item.EditScale = (float)28f;
+			item.SpinePath = "level_1001";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "30,-60";
+			item.EditScale = 28f;
 			// Each key must be unique, because Dictionary.Add throws on a duplicate id.
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1002";
-			item.SpinePath = (string)"level_1002";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-15,-60";
-			item.EditScale = (float)20f;
+			item.SpinePath = "level_1002";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-15,-60";
+			item.EditScale = 20f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1003";
-			item.SpinePath = (string)"level_1003";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-4,-75";
-			item.EditScale = (float)30f;
+			item.SpinePath = "level_1003";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-4,-75";
+			item.EditScale = 30f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1004";
-			item.SpinePath = (string)"level_1004";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-6,-90";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1004";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-6,-90";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1005";
-			item.SpinePath = (string)"level_1005";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-4,-70";
-			item.EditScale = (float)30f;
+			item.SpinePath = "level_1005";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-4,-70";
+			item.EditScale = 30f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1006";
-			item.SpinePath = (string)"level_1006";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"10,-85";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1006";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "10,-85";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1007";
-			item.SpinePath = (string)"level_1007";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"15,-110";
-			item.EditScale = (float)17f;
+			item.SpinePath = "level_1007";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "15,-110";
+			item.EditScale = 17f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1008";
-			item.SpinePath = (string)"level_1008";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"38,-65";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1008";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "38,-65";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1009";
-			item.SpinePath = (string)"level_1009";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-25,-100";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1009";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-25,-100";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1010";
-			item.SpinePath = (string)"level_1010";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"15,-75";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1010";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "15,-75";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1011";
-			item.SpinePath = (string)"level_1011";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-75";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1011";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-75";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1012";
-			item.SpinePath = (string)"level_1012";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"40,-135";
-			item.EditScale = (float)19f;
+			item.SpinePath = "level_1012";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "40,-135";
+			item.EditScale = 19f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1013";
-			item.SpinePath = (string)"level_1013";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-4,-85";
-			item.EditScale = (float)19f;
+			item.SpinePath = "level_1013";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-4,-85";
+			item.EditScale = 19f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1014";
-			item.SpinePath = (string)"level_1014";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-1,-70";
-			item.EditScale = (float)20f;
+			item.SpinePath = "level_1014";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-1,-70";
+			item.EditScale = 20f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1015";
-			item.SpinePath = (string)"level_1015";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"2,-80";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1015";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "2,-80";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1016";
-			item.SpinePath = (string)"level_1016";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-6,-70";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1016";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-6,-70";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1017";
-			item.SpinePath = (string)"level_1017";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-40,-90";
-			item.EditScale = (float)18f;
+			item.SpinePath = "level_1017";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-40,-90";
+			item.EditScale = 18f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1018";
-			item.SpinePath = (string)"level_1018";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-1,-30";
-			item.EditScale = (float)17f;
+			item.SpinePath = "level_1018";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-1,-30";
+			item.EditScale = 17f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1019";
-			item.SpinePath = (string)"level_1019";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-1,-40";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1019";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-1,-40";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1020";
-			item.SpinePath = (string)"level_1020";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"2,-40";
-			item.EditScale = (float)14f;
+			item.SpinePath = "level_1020";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "2,-40";
+			item.EditScale = 14f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1021";
-			item.SpinePath = (string)"level_1021";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-11,-40";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1021";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-11,-40";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1022";
-			item.SpinePath = (string)"level_1022";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-18,-75";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1022";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-18,-75";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1023";
-			item.SpinePath = (string)"level_1023";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"3,-45";
-			item.EditScale = (float)21f;
+			item.SpinePath = "level_1023";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "3,-45";
+			item.EditScale = 21f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1024";
-			item.SpinePath = (string)"level_1024";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-40,-50";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1024";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-40,-50";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1025";
-			item.SpinePath = (string)"level_1025";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"6,-75";
-			item.EditScale = (float)27f;
+			item.SpinePath = "level_1025";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "6,-75";
+			item.EditScale = 27f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1026";
-			item.SpinePath = (string)"level_1026";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-35,-55";
-			item.EditScale = (float)14f;
+			item.SpinePath = "level_1026";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-35,-55";
+			item.EditScale = 14f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1027";
-			item.SpinePath = (string)"level_1027";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"3,-70";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1027";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "3,-70";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1028";
-			item.SpinePath = (string)"level_1028";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"5,-65";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1028";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "5,-65";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1029";
-			item.SpinePath = (string)"level_1029";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-4,-60";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1029";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-4,-60";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1030";
-			item.SpinePath = (string)"level_1030";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"20,-80";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1030";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "20,-80";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1031";
-			item.SpinePath = (string)"level_1031";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"20,-70";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1031";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "20,-70";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1032";
-			item.SpinePath = (string)"level_1032";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"6,-23";
-			item.EditScale = (float)16f;
+			item.SpinePath = "level_1032";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "6,-23";
+			item.EditScale = 16f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1033";
-			item.SpinePath = (string)"level_1033";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"1,-50";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1033";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "1,-50";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1034";
-			item.SpinePath = (string)"level_1034";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-2,-55";
-			item.EditScale = (float)17f;
+			item.SpinePath = "level_1034";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-2,-55";
+			item.EditScale = 17f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1035";
-			item.SpinePath = (string)"level_1035";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"5,-60";
-			item.EditScale = (float)20f;
+			item.SpinePath = "level_1035";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "5,-60";
+			item.EditScale = 20f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1036";
-			item.SpinePath = (string)"level_1036";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-25,-75";
-			item.EditScale = (float)17f;
+			item.SpinePath = "level_1036";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-25,-75";
+			item.EditScale = 17f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1037";
-			item.SpinePath = (string)"level_1037";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"8,-37";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1037";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "8,-37";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1038";
-			item.SpinePath = (string)"level_1038";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-9,-55";
-			item.EditScale = (float)27f;
+			item.SpinePath = "level_1038";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-9,-55";
+			item.EditScale = 27f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1039";
-			item.SpinePath = (string)"level_1039";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-15,-75";
-			item.EditScale = (float)29f;
+			item.SpinePath = "level_1039";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-15,-75";
+			item.EditScale = 29f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1040";
-			item.SpinePath = (string)"level_1040";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-20,-70";
-			item.EditScale = (float)19f;
+			item.SpinePath = "level_1040";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-20,-70";
+			item.EditScale = 19f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1041";
-			item.SpinePath = (string)"level_1041";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-75";
-			item.EditScale = (float)19f;
+			item.SpinePath = "level_1041";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-75";
+			item.EditScale = 19f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1042";
-			item.SpinePath = (string)"level_1042";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-20";
-			item.EditScale = (float)11f;
+			item.SpinePath = "level_1042";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-20";
+			item.EditScale = 11f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1043";
-			item.SpinePath = (string)"level_1043";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"28,-84";
-			item.EditScale = (float)30f;
+			item.SpinePath = "level_1043";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "28,-84";
+			item.EditScale = 30f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1044";
-			item.SpinePath = (string)"level_1044";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"7,-80";
-			item.EditScale = (float)23f;
+			item.SpinePath = "level_1044";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "7,-80";
+			item.EditScale = 23f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1045";
-			item.SpinePath = (string)"level_1045";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"16,-35";
-			item.EditScale = (float)30f;
+			item.SpinePath = "level_1045";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "16,-35";
+			item.EditScale = 30f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1046";
-			item.SpinePath = (string)"level_1046";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-4,-165";
-			item.EditScale = (float)40f;
+			item.SpinePath = "level_1046";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-4,-165";
+			item.EditScale = 40f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1047";
-			item.SpinePath = (string)"level_1047";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"4,-75";
-			item.EditScale = (float)22f;
+			item.SpinePath = "level_1047";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "4,-75";
+			item.EditScale = 22f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1048";
-			item.SpinePath = (string)"level_1048";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-50";
-			item.EditScale = (float)27f;
+			item.SpinePath = "level_1048";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-50";
+			item.EditScale = 27f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1049";
-			item.SpinePath = (string)"level_1049";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"20,-80";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1049";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "20,-80";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1050";
-			item.SpinePath = (string)"level_1050";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-25,-80";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1050";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-25,-80";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1051";
-			item.SpinePath = (string)"level_1051";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-35";
-			item.EditScale = (float)15f;
+			item.SpinePath = "level_1051";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-35";
+			item.EditScale = 15f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1052";
-			item.SpinePath = (string)"level_1052";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-83";
-			item.EditScale = (float)28f;
+			item.SpinePath = "level_1052";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-83";
+			item.EditScale = 28f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
@@ -638,34 +638,34 @@ public class SpineTemplate
 			// use true. EffectName and DizzinessTime are still filled in either way.
 			item = new SpineTemplate();
 			item.key = "1061";
-			item.SpinePath = (string)"level_1061";
-			item.EffectType = (bool)false;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"0,-80";
-			item.EditScale = (float)25f;
+			item.SpinePath = "level_1061";
+			item.EffectType = false;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "0,-80";
+			item.EditScale = 25f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1062";
-			item.SpinePath = (string)"level_1062";
-			item.EffectType = (bool)false;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-20,-20";
-			item.EditScale = (float)9f;
+			item.SpinePath = "level_1062";
+			item.EffectType = false;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-20,-20";
+			item.EditScale = 9f;
 			msData.Add(item.key, item);
 			#endregion
 			#region
 			item = new SpineTemplate();
 			item.key = "1063";
-			item.SpinePath = (string)"level_1063";
-			item.EffectType = (bool)true;
-			item.EffectName = (string)"Spine/dizziness/dizziness";
-			item.DizzinessTime = (float)0.16f;
-			item.EditPos = (string)"-12,-40";
-			item.EditScale = (float)11f;
+			item.SpinePath = "level_1063";
+			item.EffectType = true;
+			item.EffectName = "Spine/dizziness/dizziness";
+			item.DizzinessTime = 0.16f;
+			item.EditPos = "-12,-40";
+			item.EditScale = 11f;
 			msData.Add(item.key, item);
 			#endregion
 		}
