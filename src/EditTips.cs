@@ -105,12 +105,11 @@ public class EditTips : MonoBehaviour
     /// 点击新纹理
     /// </summary>
     void ClickNewTexture() {
-        string p = "component";
         Destroy(Line_Side.material);
 
 
         Line_Side.material = new Material(Shader.Find("UI/Unlit/Detail"));
-        Line_Side.material.mainTexture = UGUITexture.GetLineTexture(p);
+        Line_Side.material.mainTexture = UGUITexture.GetLineTexture("component");
 
     }
     List<LinePointData> Lis_LinePointData = new List<LinePointData>();
@@ -166,11 +165,11 @@ public class EditTips : MonoBehaviour
         // Appending always uses the next free index, so list order and PointIndex agree for points
         // built this way.
         int index = Lis_LinePointData.Count;
-        LinePointData CreatePointD = CreatePoint(index, pos);
+        LinePointData point = CreatePoint(index, pos);
         // The position count has to grow before SetPosition, or the new index would be out of
         // range on the LineRenderer.
         Line_Side.positionCount = Lis_LinePointData.Count;
-        Line_Side.SetPosition(index, CreatePointD.Rect_Point.anchoredPosition);
+        Line_Side.SetPosition(index, point.Rect_Point.anchoredPosition);
         UpdateLineTrack();
     }
     /// <summary>
@@ -179,23 +178,23 @@ public class EditTips : MonoBehaviour
     /// indices unique and then redraw.
     /// </summary>
     LinePointData CreatePoint(int index, Vector2 pos) {
-     LinePointData CreatePoint = new LinePointData(index, pos, PointModel, EditorPoint);//控制点集合
-        CreatePoint.PointEditPanel = WJUtils.FindComponent<RectTransform>(CreatePoint.Rect_Point.gameObject, "PointEditPanel");
-        WJUtils.FindComponent<Button>(CreatePoint.Rect_Point.gameObject, "LeftAdd").onClick.AddListener(LeftAdd);
-        WJUtils.FindComponent<Button>(CreatePoint.Rect_Point.gameObject, "RightAdd").onClick.AddListener(RightAdd);
-        WJUtils.FindComponent<Button>(CreatePoint.Rect_Point.gameObject, "Destroy").onClick.AddListener(DestroyPoint);
-        WJUtils.FindComponent<Button>(CreatePoint.Rect_Point.gameObject, "ClosePanel").onClick.AddListener(ClosePointPanel);
-        WJUtils.FindComponent<InputField>(CreatePoint.Rect_Point.gameObject, "Input_x").onEndEdit.AddListener(InputPointX);
-        WJUtils.FindComponent<InputField>(CreatePoint.Rect_Point.gameObject, "Input_y").onEndEdit.AddListener(InputPointY);
-        CreatePoint.Rect_Point.GetComponent<UGUIDrag>().Event_Draging += DragMovePoint;
-        CreatePoint.Rect_Point.GetComponent<UGUIDrag>().Event_Click += OnClickOpenEditPanel;
-        Lis_LinePointData.Add(CreatePoint);
+     LinePointData point = new LinePointData(index, pos, PointModel, EditorPoint);//控制点集合
+        point.PointEditPanel = WJUtils.FindComponent<RectTransform>(point.Rect_Point.gameObject, "PointEditPanel");
+        WJUtils.FindComponent<Button>(point.Rect_Point.gameObject, "LeftAdd").onClick.AddListener(LeftAdd);
+        WJUtils.FindComponent<Button>(point.Rect_Point.gameObject, "RightAdd").onClick.AddListener(RightAdd);
+        WJUtils.FindComponent<Button>(point.Rect_Point.gameObject, "Destroy").onClick.AddListener(DestroyPoint);
+        WJUtils.FindComponent<Button>(point.Rect_Point.gameObject, "ClosePanel").onClick.AddListener(ClosePointPanel);
+        WJUtils.FindComponent<InputField>(point.Rect_Point.gameObject, "Input_x").onEndEdit.AddListener(InputPointX);
+        WJUtils.FindComponent<InputField>(point.Rect_Point.gameObject, "Input_y").onEndEdit.AddListener(InputPointY);
+        point.Rect_Point.GetComponent<UGUIDrag>().Event_Draging += DragMovePoint;
+        point.Rect_Point.GetComponent<UGUIDrag>().Event_Click += OnClickOpenEditPanel;
+        Lis_LinePointData.Add(point);
         // The edit panel is moved out of the point and into the shared EditorPoint container, so
         // it has to be destroyed separately when the point is deleted.
-        CreatePoint.PointEditPanel.parent = EditorPoint.transform;
-        CreatePoint.PointEditPanel.anchoredPosition = Vector2.zero;
-        CreatePoint.PointEditPanel.gameObject.SetActive(false);
-            return CreatePoint;
+        point.PointEditPanel.parent = EditorPoint.transform;
+        point.PointEditPanel.anchoredPosition = Vector2.zero;
+        point.PointEditPanel.gameObject.SetActive(false);
+            return point;
     }
     /// <summary>
     /// 更新路线
