@@ -335,7 +335,6 @@ public class EditDrawLine : MonoBehaviour
             // current.
             if (sDropdown.value != (int)E_LineType)
             {
-                string st = Lis_Optios[arg0];
                 ChangeType((LineType)arg0);
                 // After a type change, the fixation box is reset to the line's current transform,
                 // so its handles start from the new shape.

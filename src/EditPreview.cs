@@ -261,10 +261,10 @@ public class EditPreview : EffectWidget
                     // ordering they draw beneath every other object under EditParent, including
                     // objects created earlier.
                     case "Edit_Antigravity":
-                        (PanelManager.Create<ObjectAntigravity>("UI/Prefab/Object/Object_Antigravity", uEditParent.gameObject, delegate (ObjectAntigravity panel)
+                        PanelManager.Create<ObjectAntigravity>("UI/Prefab/Object/Object_Antigravity", uEditParent.gameObject, delegate (ObjectAntigravity panel)
                         {
                             panel.Json_LineData = node;
-                        }, PanelManager.CloseType.None, 0.3f, Ease.OutCubic, null, 0) as Component).GetComponent<RectTransform>().SetAsFirstSibling();
+                        }, PanelManager.CloseType.None, 0.3f, Ease.OutCubic, null, 0).GetComponent<RectTransform>().SetAsFirstSibling();
                         break;
                     case "Edit_MountPoint":
                         PanelManager.Create<ObjectMountPoint>("UI/Prefab/Object/Object_MountPoint", uEditParent.gameObject, delegate (ObjectMountPoint panel)
