@@ -75,7 +75,6 @@ public class DrawLineTool : EffectWidget
 
 			Vector2 stratPos = PositionConvert(eventData.position);
 
-            var LW = L2W(stratPos);
 			// The probe radius is 0.3 of the line width, scaled by WorldUnit so the local width
 			// becomes a world distance. Example: width 40 at 0.01 world per unit gives 0.12.
 			var col = Physics2D.OverlapCircleAll(transform.localToWorldMatrix.MultiplyPoint(stratPos), WorldUnit() * mLineRenderer.startWidth * 0.3f);

@@ -190,8 +190,7 @@ public class EditSolidObj : MonoBehaviour
         {
             case ObjType.Circle:
                 sImageDrawBase = ObjIcon.gameObject.AddComponent<CircleImageDraw>();
-                CircleCollider2D col1 = ObjIcon.gameObject.AddComponent<CircleCollider2D>();
-                cCollider = col1;
+                cCollider = ObjIcon.gameObject.AddComponent<CircleCollider2D>();
                 // Circles keep width and height equal while resizing; the other shapes can be
                 // stretched.
                 Editor_Fixation.IsEqual = true;
@@ -217,8 +216,7 @@ public class EditSolidObj : MonoBehaviour
             case ObjType.Rectangle:
                 Editor_Fixation.IsEqual = false;
                 sImageDrawBase = ObjIcon.gameObject.AddComponent<ImageDrawBase>();
-                BoxCollider2D col2= ObjIcon.gameObject.AddComponent<BoxCollider2D>();
-                cCollider = col2;
+                cCollider = ObjIcon.gameObject.AddComponent<BoxCollider2D>();
                 break;
             default:
                 break;
