@@ -175,12 +175,12 @@ public class EditorLis : EffectWidget
     /// </summary>
     void OnDirectionChanged(string arg0)
     {
-        int num = 0;
-        if (int.TryParse(arg0, out num))
+        int direction = 0;
+        if (int.TryParse(arg0, out direction))
         {
             if (ED_ChangeDirection != null)
             {
-                ED_ChangeDirection(num);
+                ED_ChangeDirection(direction);
             }
         }
     }
@@ -206,12 +206,12 @@ public class EditorLis : EffectWidget
     #region 运动时间事件
     void OnTimeChanged(string arg0)
     {
-        float num = 0;
-        if (float.TryParse(arg0, out num))
+        float time = 0;
+        if (float.TryParse(arg0, out time))
         {
             if (ED_ChangeTime != null)
             {
-                ED_ChangeTime(num);
+                ED_ChangeTime(time);
             }
         }
     }
@@ -232,12 +232,12 @@ public class EditorLis : EffectWidget
     #region 速度事件
     void OnSpeedChanged(string arg0)
     {
-        float num = 0;
-        if (float.TryParse(arg0, out num))
+        float speed = 0;
+        if (float.TryParse(arg0, out speed))
         {
             if (ED_ChangedSpeed != null)
             {
-                ED_ChangedSpeed(num);
+                ED_ChangedSpeed(speed);
             }
         }
     }
