@@ -39,7 +39,7 @@ public class EditTipsText : MonoBehaviour
         }
     }
 
-    Dictionary<int, EditListItem> mDic_SpineItem = new Dictionary<int, EditListItem>();
+    Dictionary<int, EditListItem> mDic_TextItem = new Dictionary<int, EditListItem>();
     List<EditStringTemplate> lis_EditStringTemplate = new List<EditStringTemplate>();
 
 
@@ -136,15 +136,15 @@ public class EditTipsText : MonoBehaviour
         TargetItem.gameObject.SetActive(true);
         EditListItem temp_spine = EditListItem.Create(Data, TargetItem, SelectMap, EditListItem.ItemType.Text);
         temp_spine.name = modelIndex + string.Empty;
-        mDic_SpineItem.Add(modelIndex, temp_spine);
+        mDic_TextItem.Add(modelIndex, temp_spine);
         return temp_spine.transform;
     }
 
     private void UpdateItemInfo(int modelIndex, int dataIndex)
     {
-        if (mDic_SpineItem.ContainsKey(modelIndex) && lis_EditStringTemplate.Count > dataIndex)
+        if (mDic_TextItem.ContainsKey(modelIndex) && lis_EditStringTemplate.Count > dataIndex)
         {
-            mDic_SpineItem[modelIndex].SetEditStringTemplate = lis_EditStringTemplate[dataIndex];
+            mDic_TextItem[modelIndex].SetEditStringTemplate = lis_EditStringTemplate[dataIndex];
         }
     }
 
