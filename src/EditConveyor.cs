@@ -70,8 +70,8 @@ public class EditConveyor : MonoBehaviour {
     /// Despite its name, this handler sets the belt speed rather than an angle; it updates
     /// Friction, the scroll speed and the input together.
     /// </summary>
-    private void OnChangeAngles02(float angles) {
-        Friction = angles;
+    private void OnChangeAngles02(float speed) {
+        Friction = speed;
         sRawImageMove.VerticalSpeed = 2 * Friction;
         sEditorLis.ChangeInput02(Friction);
     }

@@ -93,11 +93,11 @@ public class EditNoDraw : MonoBehaviour
 	{
 		// Expects the "size", "pos" and "rotate" keys with "x|y" pairs, exactly as ToJson writes
 		// them.
-		string[] lis_str = Json_LineData["size"].ToString().Split('|');
-		string[] lis_str1 = Json_LineData["pos"].ToString().Split('|');
+		string[] size = Json_LineData["size"].ToString().Split('|');
+		string[] pos = Json_LineData["pos"].ToString().Split('|');
 		float angles = float.Parse(Json_LineData["rotate"].ToString());
-		ObjIcon.anchoredPosition = new Vector2(float.Parse(lis_str1[0]), float.Parse(lis_str1[1]));
-		ObjIcon.sizeDelta = new Vector2(float.Parse(lis_str[0]), float.Parse(lis_str[1]));
+		ObjIcon.anchoredPosition = new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
+		ObjIcon.sizeDelta = new Vector2(float.Parse(size[0]), float.Parse(size[1]));
 		ObjIcon.localEulerAngles = new Vector3(0, 0, angles);
 		// The frame is rebuilt after the icon is set, so it matches the loaded values.
 		Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, ObjIcon.sizeDelta, ObjIcon.localEulerAngles.z);

@@ -64,11 +64,11 @@ public class ObjectBall : EffectWidget
         Icon_ball.rectTransform.anchoredPosition = new Vector2(float.Parse(PosList[0]), float.Parse(PosList[1]));
     }
 
-    void TriggerEnter2D(Collider2D ball, ColliderMessage self)
+    void TriggerEnter2D(Collider2D other, ColliderMessage self)
     {
         // Once mIsDie is set, later trigger contacts are ignored, so defeat fires at most once.
         if (mIsDie) return;
-        ColliderMessage _colliderMessage = ball.gameObject.GetComponent<ColliderMessage>();
+        ColliderMessage _colliderMessage = other.gameObject.GetComponent<ColliderMessage>();
         if (_colliderMessage != null)
         {
             if(_colliderMessage.mColliderType == ColliderMessage.ColliderType.DieBorder)
@@ -99,10 +99,10 @@ public class ObjectBall : EffectWidget
         }
     }
 
-    void CollisionEnter2D(Collision2D ball, ColliderMessage self)
+    void CollisionEnter2D(Collision2D other, ColliderMessage self)
     {
         if (mIsDie) return;
-        ColliderMessage _colliderMessage = ball.gameObject.GetComponent<ColliderMessage>();
+        ColliderMessage _colliderMessage = other.gameObject.GetComponent<ColliderMessage>();
         if (_colliderMessage != null && _colliderMessage.mColliderType == ColliderMessage.ColliderType.DiePitfall)
         {
             GameDefeated();

@@ -95,8 +95,8 @@ public class ObjectSpine : EffectWidget
     {
         if (mSpineTemplate.EffectType)
         {
-            GameObject _obj_ball = WJUtils.FindGameObjectByNameInAllChildren(gameObject, "effect");
-            GameObject effect = Common.InstantiateDump(mSpineTemplate.EffectName, _obj_ball);
+            GameObject effectParent = WJUtils.FindGameObjectByNameInAllChildren(gameObject, "effect");
+            GameObject effect = Common.InstantiateDump(mSpineTemplate.EffectName, effectParent);
             effect.transform.localPosition = Vector3.zero;
             effect.transform.localEulerAngles = Vector3.zero;
             effect.transform.localScale = Vector3.one;
