@@ -30,15 +30,14 @@ public class SoundTemplate
 		string kk = string.Empty;
 		for (int i = 0; i < keys.Length;i++)
 		{
-			object key = keys[i];
-			kk = kk + key.ToString() + ":";
+			kk = kk + keys[i].ToString() + ":";
 		}
 		List<SoundTemplate> _template = new List<SoundTemplate>();
 		foreach (var item in msData)
 		{
 			// Appending ':' to the stored key lets a full key match itself while still requiring a
 			// whole-segment boundary.
-			if ((item.Key.ToString() + ":").StartsWith(kk))
+			if ((item.Key + ":").StartsWith(kk))
 			{
 				_template.Add(item.Value);
 			}

@@ -31,15 +31,14 @@ public class SpineTemplate
 		string kk = string.Empty;
 		for (int i = 0; i < keys.Length;i++)
 		{
-			object key = keys[i];
-			kk = kk + key.ToString() + ":";
+			kk = kk + keys[i].ToString() + ":";
 		}
 		List<SpineTemplate> _template = new List<SpineTemplate>();
 		foreach (var item in msData)
 		{
 			// The trailing ':' keeps a plain StartsWith from matching a longer id that shares the
 			// same leading digits.
-			if ((item.Key.ToString() + ":").StartsWith(kk))
+			if ((item.Key + ":").StartsWith(kk))
 			{
 				_template.Add(item.Value);
 			}
