@@ -89,8 +89,8 @@ public class UGUIDrag : MonoBehaviour
     /// </summary>
     public static Vector2 PositionConvert(Transform tran, Vector2 pos)
     {
-        Vector3 screenPos = Camera.main.ScreenToWorldPoint(pos);
-        return tran.parent.InverseTransformPoint(screenPos);
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(pos);
+        return tran.parent.InverseTransformPoint(worldPos);
     }
 
 }
