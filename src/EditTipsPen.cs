@@ -73,12 +73,12 @@ public class EditTipsPen : MonoBehaviour
 
         RectTransform TargetItem = GameObject.Instantiate(TrackModel, mListView.transform);
         TargetItem.gameObject.SetActive(true);
-        EditListItem temp_spine = EditListItem.Create(Data, TargetItem, SelectMap, EditListItem.ItemType.Pen);
-        temp_spine.name = modelIndex + string.Empty;
+        EditListItem item = EditListItem.Create(Data, TargetItem, SelectMap, EditListItem.ItemType.Pen);
+        item.name = modelIndex + string.Empty;
         // Dictionary.Add throws on a repeated modelIndex, so each model row must be instantiated
         // only once.
-        mDic_PenItem.Add(modelIndex, temp_spine);
-        return temp_spine.transform;
+        mDic_PenItem.Add(modelIndex, item);
+        return item.transform;
     }
 
     private void UpdateItemInfo(int modelIndex, int dataIndex)

@@ -134,10 +134,10 @@ public class EditTipsText : MonoBehaviour
 
         RectTransform TargetItem = GameObject.Instantiate(TrackModel, mListView.transform);
         TargetItem.gameObject.SetActive(true);
-        EditListItem temp_spine = EditListItem.Create(Data, TargetItem, SelectMap, EditListItem.ItemType.Text);
-        temp_spine.name = modelIndex + string.Empty;
-        mDic_TextItem.Add(modelIndex, temp_spine);
-        return temp_spine.transform;
+        EditListItem item = EditListItem.Create(Data, TargetItem, SelectMap, EditListItem.ItemType.Text);
+        item.name = modelIndex + string.Empty;
+        mDic_TextItem.Add(modelIndex, item);
+        return item.transform;
     }
 
     private void UpdateItemInfo(int modelIndex, int dataIndex)
