@@ -79,8 +79,8 @@ public class EditMountPoint : MonoBehaviour
 	public void LoadJson(JsonData Json_LineData)
 	{
 		// Expects "pos" as "x|y", the format ToJson writes. No size or rotation is read back.
-		string[] lis_str = Json_LineData["pos"].ToString().Split('|');
-		ObjIcon.anchoredPosition = new Vector2(float.Parse(lis_str[0]), float.Parse(lis_str[1]));
+		string[] pos = Json_LineData["pos"].ToString().Split('|');
+		ObjIcon.anchoredPosition = new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
 		Editor_Fixation.SetSizeStart(ObjIcon.anchoredPosition, new Vector2(100,100), ObjIcon.localEulerAngles.z);
 		sEditorLis.ChangeInput01(ObjIcon.localEulerAngles.z);
 	}
